@@ -106,6 +106,14 @@ internal partial class Module1
         return *(std._Container_base_aux**)self;
     }
 
+    /// <summary>
+    /// An iterator's first word is its container's owner word, whose target is the container.
+    /// </summary>
+    internal static unsafe std._Container_base_aux* GetIteratorContainer(std._Iterator_base_aux* self)
+    {
+        return GetContainerOwner(*(std._Aux_cont**)self);
+    }
+
     internal static unsafe std._Container_base_aux* ReturnContainerBase(std._Container_base_aux* self)
     {
         return self;
@@ -571,11 +579,283 @@ internal partial class Module1
         }
     }
 
+    /// <summary>
+    /// The filepath from a path: the path string at 0, the name after its last separator of either
+    /// kind at 28, and the flags at 56 (1 read-only, 2 folder).
+    /// </summary>
+    internal static unsafe files.filepath* InitFilepath(files.filepath* self, sbyte* _path, int _flags)
+    {
+        sbyte* slash = FindLastChar(_path, 47);
+        sbyte* backslash = FindLastChar(_path, 92);
+        sbyte* separator = slash > backslash ? slash : backslash;
+        InitNativeString((std.NativeString*)self, _path);
+        InitNativeString((std.NativeString*)((byte*)self + 28), separator != null ? separator + 1 : _path);
+        *(int*)((byte*)self + 56) = _flags;
+        return self;
+    }
+
+    internal static unsafe files.filepath* ConstructFilePath(files.filepath* self, files.filepath* _other)
+    {
+        InitNativeString((std.NativeString*)self, GetCString((std.NativeString*)_other));
+        InitNativeString((std.NativeString*)((byte*)self + 28), GetCString((std.NativeString*)((byte*)_other + 28)));
+        *(int*)((byte*)self + 56) = *(int*)((byte*)_other + 56);
+        return self;
+    }
+
+    internal static unsafe void ReleaseFilepath(files.filepath* self)
+    {
+        FreeNativeString((std.NativeString*)self);
+        FreeNativeString((std.NativeString*)((byte*)self + 28));
+    }
+
+    /// <summary>
+    /// Copy-constructs the 60-byte elements from _First up to _Last at _Dest, and returns the end of
+    /// the copies.
+    /// </summary>
+    internal static unsafe files.filepath* CopyFilepathsUninitialized(files.filepath* _First, files.filepath* _Last, files.filepath* _Dest, std.AllocatorHandle* _Al)
+    {
+        for (; _First != _Last; _First = (files.filepath*)((byte*)_First + 60))
+        {
+            ConstructFilePath(_Dest, _First);
+            _Dest = (files.filepath*)((byte*)_Dest + 60);
+        }
+        return _Dest;
+    }
+
+    internal static unsafe void FillFilepaths(files.filepath* _First, uint _Count, files.filepath* _Val, std.AllocatorHandle* _Al)
+    {
+        for (uint index = 0u; index < _Count; index++)
+        {
+            ConstructFilePath((files.filepath*)((byte*)_First + index * 60u), _Val);
+        }
+    }
+
+    /// <summary>
+    /// The full name at 0 is the base at 28, then a dot and the extension at 56 when there is one.
+    /// </summary>
+    internal static unsafe void RebuildFileName(files.file_name* self)
+    {
+        std.NativeString* baseName = (std.NativeString*)((byte*)self + 28);
+        std.NativeString* extension = (std.NativeString*)((byte*)self + 56);
+        EraseFrom((std.NativeString*)self, 0u);
+        AppendChars((std.NativeString*)self, GetCString(baseName), GetLength(baseName));
+        if (!IsEmpty(extension))
+        {
+            sbyte dot = 46;
+            AppendChars((std.NativeString*)self, &dot, 1u);
+            AppendChars((std.NativeString*)self, GetCString(extension), GetLength(extension));
+        }
+    }
+
+    /// <summary>
+    /// Walks the folder with the directory iterator and adds its files, skipping '.'-names and
+    /// hidden entries. _depth is how many folder levels are read: 1 reads the folder's own files,
+    /// and each level more also reads the subfolders, one level less deep. AddFilePath passes 3.
+    /// </summary>
+    internal static unsafe void AddFolderFiles(files.files_collector* self, files.filepath* _folder, int _depth)
+    {
+        files.directory_iterator iterator;
+        OpenDirectoryIterator(&iterator, _folder);
+        sbyte* name = (sbyte*)((byte*)&iterator + 104);
+        sbyte separator = 47;
+        while (HasCurrentEntry(&iterator))
+        {
+            if (!IsDotOrHidden(&iterator))
+            {
+                std.NativeString path;
+                InitNativeString(&path, GetCString((std.NativeString*)_folder));
+                AppendChars(&path, &separator, 1u);
+                AppendChars(&path, name, GetCStringLength(name));
+                files.filepath entry;
+                InitFilepath(&entry, GetCString(&path), (*(int*)((byte*)&iterator + 60) & 1) | (IsDirectoryAttribute(&iterator) ? 2 : 0));
+                FreeNativeString(&path);
+                if (IsFilePathFile(&entry))
+                {
+                    AddFileIfNotPresent(self, &entry);
+                }
+                else if (_depth > 1)
+                {
+                    AddFolderFiles(self, &entry, _depth - 1);
+                }
+                ReleaseFilepath(&entry);
+            }
+            AdvanceDirectoryIterator(&iterator);
+        }
+        CloseDirectoryIterator(&iterator);
+    }
+
+    /// <summary>
+    /// Opens the folder: its filepath at 0, the first entry in the WIN32_FIND_DATAA at 60 through
+    /// the find handle at 380, and the has-entry byte at 384.
+    /// </summary>
+    internal static unsafe files.directory_iterator* OpenDirectoryIterator(files.directory_iterator* self, files.filepath* _folder)
+    {
+        ConstructFilePath((files.filepath*)self, _folder);
+        std.NativeString pattern;
+        InitNativeString(&pattern, GetCString((std.NativeString*)_folder));
+        sbyte* mask = stackalloc sbyte[] { 47, 42 };
+        AppendChars(&pattern, mask, 2u);
+        *(void**)((byte*)self + 380) = FindFirstFileA(GetCString(&pattern), (byte*)self + 60);
+        FreeNativeString(&pattern);
+        *((byte*)self + 384) = (byte)(*(int*)((byte*)self + 380) != -1 ? 1 : 0);
+        *((byte*)self + 385) = 0;
+        return self;
+    }
+
+    internal static unsafe void MoveToNextEntry(files.directory_iterator* self)
+    {
+        *((byte*)self + 384) = (byte)(FindNextFileA(*(void**)((byte*)self + 380), (byte*)self + 60) != 0 ? 1 : 0);
+    }
+
+    internal static unsafe void CloseDirectoryIterator(files.directory_iterator* self)
+    {
+        if (*(int*)((byte*)self + 380) != -1)
+        {
+            FindClose(*(void**)((byte*)self + 380));
+        }
+        ReleaseFilepath((files.filepath*)self);
+    }
+
+    /// <summary>
+    /// The owner word at 0 of a list or vector: an aux word from the allocator at 4 that points back
+    /// at the container, so that its iterators find it.
+    /// </summary>
+    internal static unsafe void InitContainerOwner(std._Container_base_aux* self)
+    {
+        std._Aux_cont* owner = AllocateAuxContainer((std.AuxAllocator*)((byte*)self + 4), 1u);
+        SetContainerOwner(owner, self);
+        *(std._Aux_cont**)self = owner;
+    }
+
+    /// <summary>
+    /// The list's constructor: the owner word, and a head node at 20 linked to itself.
+    /// </summary>
+    internal static unsafe std.HashMap* InitHashMap(std.HashMap* self)
+    {
+        InitContainerOwner((std._Container_base_aux*)self);
+        std.HashTreeNode._Node* head = AllocateNodes((std.HashTreeAllocator*)((byte*)self + 8), 1u);
+        ConstructNode((std.HashTreeBase*)((byte*)self + 12), GetNodePointer(head), &head);
+        ConstructNode((std.HashTreeBase*)((byte*)self + 12), GetNodeNextPointer(head), &head);
+        *(std.HashTreeNode._Node**)((byte*)self + 20) = head;
+        *(uint*)((byte*)self + 24) = 0u;
+        return self;
+    }
+
+    internal static unsafe void DestroyHashMap(std.HashMap* self)
+    {
+        ClearHashContainer(self);
+        DestroyLkNode((std.LkNode*)self);
+    }
+
+    /// <summary>
+    /// The base part's destructor: releases the owner word.
+    /// </summary>
+    internal static unsafe void DestroyLnNode(std.LnNode* self)
+    {
+        DeallocateAuxCont((std.AuxAllocator*)((byte*)self + 4), *(std._Aux_cont**)self, 1u);
+        *(std._Aux_cont**)self = null;
+    }
+
+    /// <summary>
+    /// Appends a copy of the path before the head (next at 0, prev at 4) and counts it.
+    /// </summary>
+    internal static unsafe void InsertFilePath(std.HashMap* self, files.filepath* _file_path)
+    {
+        std.HashTreeNode._Node* head = *(std.HashTreeNode._Node**)((byte*)self + 20);
+        std.HashTreeNode._Node* last = *GetNodeNextPointer(head);
+        std.HashTreeNode._Node* node = AllocateNodes((std.HashTreeAllocator*)((byte*)self + 8), 1u);
+        ConstructNode((std.HashTreeBase*)((byte*)self + 12), GetNodePointer(node), &head);
+        ConstructNode((std.HashTreeBase*)((byte*)self + 12), GetNodeNextPointer(node), &last);
+        SetFilePathAt((std.AllocatorHandle*)((byte*)self + 16), GetFilePathAt(node), _file_path);
+        *GetNodeNextPointer(head) = node;
+        *GetNodePointer(last) = node;
+        *(uint*)((byte*)self + 24) = *(uint*)((byte*)self + 24) + 1u;
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool ContainsFilePath(files.files_collector* self, files.filepath* _file_path)
+    {
+        std.HashMap.HashNode position;
+        std.HashMap.HashNode end;
+        AddCollectorEntry(self, &position);
+        InsertCollectorEntry(self, &end);
+        while (HashIteratorsDiffer((std.HashMap.HashIterator*)&position, (std.HashMap.HashIterator*)&end))
+        {
+            if (CompareNativeStrings((std.NativeString*)GetIteratorFilePath((std.HashMap.HashIterator*)&position), (std.NativeString*)_file_path) == 0)
+            {
+                return true;
+            }
+            AdvanceHashIterator((std.HashMap.HashIterator*)&position);
+        }
+        return false;
+    }
+
+    internal static unsafe void ResetFileError(files.error.FileError* self)
+    {
+        // The message string sits at offset 4, as in err.exception.
+        FreeNativeString((std.NativeString*)((byte*)self + 4));
+    }
+
+    internal static unsafe void bvx(err.runtime_error* self)
+    {
+        FreeNativeString((std.NativeString*)((byte*)self + 4));
+    }
+
+    /// <summary>
+    /// The page table: the page pointers from the one at 4 up to the one at 8. Each page is freed,
+    /// then the table.
+    /// </summary>
+    internal static unsafe void DestroyPagedMemoryVector(memory.paged_memory_vector* self)
+    {
+        for (void** page = *(void***)((byte*)self + 4); page != *(void***)((byte*)self + 8); page++)
+        {
+            delete(*page);
+        }
+        delete(*(void**)((byte*)self + 4));
+        *(void**)((byte*)self + 4) = null;
+        *(void**)((byte*)self + 8) = null;
+    }
+
+    internal static unsafe long GetSharedFilePosition(files.shared_ifile* self)
+    {
+        return GetDefaultFileOffset(GetSharedIfileFile((std.SharedFileHandle*)self));
+    }
+
+    internal static unsafe void ReleaseSharedFileHandle(std.SharedFileHandle* self)
+    {
+        delete((void*)GetSharedIfileFile(self));
+        SetSharedIfileFile(self, null);
+    }
+
     internal static unsafe Container.NodeContainer2* InitNodeContainer(Container.NodeContainer2* self)
     {
         // An empty container is a sentinel node whose links point to itself, so begin and end are
         // equal until a node is linked in.
         InitBasicNode((Container.basic_node*)self, (Container.basic_node*)self, (Container.basic_node*)self);
+        return self;
+    }
+
+    /// <summary>
+    /// The attribute list's form: the sentinel head sits at offset 8 and points to itself.
+    /// </summary>
+    internal static unsafe Container.NodeContainer* InitNodeContainer(Container.NodeContainer* self)
+    {
+        Container.NodeContainer.item_node* head = (Container.NodeContainer.item_node*)((byte*)self + 8);
+        SetPrevNode(head, head);
+        SetNextNode(head, head);
+        return self;
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsNodeContainerEmpty(Container.NodeContainer* self)
+    {
+        return GetNextNode((Container.NodeContainer.item_node*)((byte*)self + 8)) == (Container.NodeContainer.item_node*)((byte*)self + 8);
+    }
+
+    internal static unsafe Container.basic_node* InitBasicNode(Container.basic_node* self, Container.basic_node* _prev_node, Container.basic_node* _next_node)
+    {
+        SetPrevNode(self, _prev_node);
+        SetNextNode(self, _next_node);
         return self;
     }
 
@@ -930,6 +1210,19 @@ internal partial class Module1
         return true;
     }
 
+    /// <summary>
+    /// The sized constructor: the owner word, then _Count copies of _Val.
+    /// </summary>
+    internal static unsafe std.FileVector* InitFileVector(std.FileVector* self, uint _Count, files.filepath* _Val)
+    {
+        InitContainerOwner((std._Container_base_aux*)self);
+        if (ReserveVector(self, _Count))
+        {
+            *(files.filepath**)((byte*)self + 16) = FillVectorRange(self, *(files.filepath**)((byte*)self + 12), _Count, _Val);
+        }
+        return self;
+    }
+
     internal static unsafe void FreeVectorStorage(std.FileVector* self)
     {
         files.filepath* first = *(files.filepath**)((byte*)self + 12);
@@ -1019,6 +1312,26 @@ internal partial class Module1
         return AllocateFilepathArray(_Count, (files.filepath*)null);
     }
 
+    internal static unsafe void* AllocateBytes(uint _Count)
+    {
+        return @new(_Count);
+    }
+
+    internal static unsafe std.HashTreeNode._Node* AllocateNodeArray(uint _Count, std.HashTreeNode._Node* __unnamed001)
+    {
+        return (std.HashTreeNode._Node*)@new(_Count * 68u);
+    }
+
+    internal static unsafe files.filepath* AllocateFilepathArray(uint _Count, files.filepath* __unnamed001)
+    {
+        return (files.filepath*)@new(_Count * 60u);
+    }
+
+    internal static unsafe std._Aux_cont* AllocateAuxStorage(uint _Count, int __unnamed001)
+    {
+        return (std._Aux_cont*)@new(_Count * 4u);
+    }
+
     internal static unsafe void DeallocateAuxCont(std.AuxAllocator* self, std._Aux_cont* _Ptr, uint _count)
     {
         delete((void*)_Ptr);
@@ -1031,7 +1344,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyVectorRange(std.FileVector* self, files.filepath* _First, files.filepath* _Last)
     {
-        DestroyFilepathRange(_First, _Last, (std.AllocatorHandle*)((byte*)self + 8));
+        DestroyFilepathRange(_First, _Last, (std.AllocatorHandle*)((byte*)self + 8), GetNonscalarIteratorTag(&_First, &_Last));
     }
 
     internal static unsafe std.ChunkIteratorHandle* InitVectorIteratorAt(std.ChunkIteratorHandle* self, files.filepath* _Ptr, std._Container_base_aux* _Pvector)

@@ -331,11 +331,11 @@ internal partial class Module1 {
     }
     internal static unsafe sbyte* GetLogicErrorWhat(std.logic_error* error) {
         // The message string sits 12 bytes into the error object.
-        sbyte* what = cas((NativeString*)((nint)error + 12));
+        sbyte* what = GetCString((NativeString*)((nint)error + 12));
         return what;
     }
     internal static unsafe sbyte* GetRuntimeErrorWhat(std.runtime_error* error) {
-        sbyte* what = cas((NativeString*)((nint)error + 12));
+        sbyte* what = GetCString((NativeString*)((nint)error + 12));
         return what;
     }
     internal static unsafe void _AtModuleExit_m(delegate*<void> pf) {
@@ -564,7 +564,7 @@ internal partial class Module1 {
         return target;
     }
     internal static unsafe void DestroyTagAttributeRefList(xml.tag_attribute_ref_list* list) {
-        awu((NodeContainer*)list);
+        ClearNodes((NodeContainer*)list);
     }
     internal static unsafe int GetDialogFileSize(dialog_file_data* data) {
         int size = *(int*)((nint)data + 88);
@@ -622,7 +622,7 @@ internal partial class Module1 {
         *(short*)((nint)_dest + (int)(written * 2u)) = 0;
     }
     internal static unsafe string ReadStdStringAsString(NativeString* _from_obj) {
-        string result = awi(cas(_from_obj), cbb(_from_obj));
+        string result = awi(GetCString(_from_obj), GetLength(_from_obj));
         return result;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -657,7 +657,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void InsertTagAttributeRef(NodeContainer* container, xml.tag_attribute_ref* _data) {
         NodeContainer.item_node* node = axo(24u);
-        ayd(node, _data);
+        InitNode(node, _data);
         LinkNodeBetween(node, GetPrevNode((NodeContainer.item_node*)((nint)container + 8)), (NodeContainer.item_node*)((nint)container + 8));
     }
     internal static unsafe void ClearNodes(NodeContainer* container) {

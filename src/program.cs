@@ -194,7 +194,7 @@ internal partial class Module1
 
     internal unsafe static sbyte* GetCharPointer(std.CharSequence *self)
     {
-        sbyte* chars = GetCharBuffer((std.CharBase*)self);
+        sbyte* chars = GetCString((std.NativeString*)self);
         return chars;
     }
 
@@ -311,7 +311,7 @@ internal partial class Module1
     {
         std.HashTreeNode._Node** slot;
         void* place = (void*)_Ptr;
-        slot = (std.HashTreeNode._Node**)AllocateMemory(4u, place);
+        slot = (std.HashTreeNode._Node**)@new(4u, place);
         std.HashTreeNode._Node** constructed;
         if (slot != null)
         {
@@ -820,7 +820,7 @@ internal partial class Module1
         }
         daysInMonth = GetDaysInMonth(1, *(int*)((nint)self + 8));
         *(int*)((nint)self + 4) = 1;
-        while (remaining > daysInMonth)
+        while (remaining >= daysInMonth)
         {
             remaining -= daysInMonth;
             *(int*)((nint)self + 4) = *(int*)((nint)self + 4) + 1;
@@ -862,6 +862,27 @@ internal partial class Module1
         else
         {
             days = 366;
+        }
+        return days;
+    }
+
+    /// <summary>
+    /// 31 or 30 days, and February 29 in a year that GetDaysInYear gives 366.
+    /// </summary>
+    internal static int GetDaysInMonth(int _iMonth, int _iYear)
+    {
+        int days;
+        if (_iMonth == 2)
+        {
+            days = GetDaysInYear(_iYear) == 366 ? 29 : 28;
+        }
+        else if (_iMonth == 4 || _iMonth == 6 || _iMonth == 9 || _iMonth == 11)
+        {
+            days = 30;
+        }
+        else
+        {
+            days = 31;
         }
         return days;
     }
@@ -1019,6 +1040,17 @@ internal partial class Module1
     }
 
     /// <summary>
+    /// Spins until the lock word goes from 0 to 1.
+    /// </summary>
+    internal static unsafe void cay(int* _lock)
+    {
+        while (System.Threading.Interlocked.CompareExchange(ref *_lock, 1, 0) != 0)
+        {
+            System.Threading.Thread.Yield();
+        }
+    }
+
+    /// <summary>
     /// Sets up a pool of fixed-size slots. Offset 8 is a 16-byte slot header. Offset 16 is the slot
     /// size: header plus _size_per_page, rounded up to a multiple of 16. Offset 24 is the page
     /// size: slot size times _memory_block_size, plus 52. Example: _size_per_page 20 gives
@@ -1100,7 +1132,7 @@ internal partial class Module1
 
     internal unsafe static void ResetUrlIterator(strings.url_iterator *self)
     {
-        ClearString((std.NativeString*)self);
+        FreeNativeString((std.NativeString*)self);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1132,7 +1164,7 @@ internal partial class Module1
         else
         {
             *(int*)((nint)self + 28) = (int)FindFirstNotOf((std.NativeString*)self, 47, (uint)(*(int*)((nint)self + 32)));
-            if (*(int*)((nint)self + 28) == *(int*)NotFoundPosition)
+            if (*(int*)((nint)self + 28) == *(int*)StringNpos)
             {
                 *(int*)((nint)self + 28) = *(int*)((nint)self + 32);
             }
@@ -1140,7 +1172,7 @@ internal partial class Module1
             {
                 *(int*)((nint)self + 32) = (int)FindCharFrom((std.NativeString*)self, 47, (uint)(*(int*)((nint)self + 28)));
                 // The last segment has no trailing separator, so its end is the string length.
-                if (*(int*)((nint)self + 32) == *(int*)NotFoundPosition)
+                if (*(int*)((nint)self + 32) == *(int*)StringNpos)
                 {
                     *(int*)((nint)self + 32) = (int)GetLength((std.NativeString*)self);
                 }
@@ -1152,6 +1184,28 @@ internal partial class Module1
     {
         AdvanceUrlIterator(self);
         return self;
+    }
+
+    /// <summary>
+    /// Opens the iterator on a copy of _path, at its first segment.
+    /// </summary>
+    internal static unsafe strings.url_iterator *InitUrlIterator(strings.url_iterator *self, std.NativeString *_path)
+    {
+        InitNativeString((std.NativeString*)self, GetCString(_path));
+        *(int*)((nint)self + 28) = 0;
+        *(int*)((nint)self + 32) = 0;
+        AdvanceUrlIterator(self);
+        return self;
+    }
+
+    /// <summary>
+    /// Constructs result from the current segment, the characters from offset 28 up to 32.
+    /// </summary>
+    internal static unsafe std.NativeString *GetUrlSegment(strings.url_iterator *self, std.NativeString *result)
+    {
+        InitNativeString(result, GetCString((std.NativeString*)self) + *(int*)((nint)self + 28));
+        EraseFrom(result, (uint)(*(int*)((nint)self + 32) - *(int*)((nint)self + 28)));
+        return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1215,16 +1269,16 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// randomSeeded is static and shared by every generator. Only the first generator passed here
+    /// RandomSeeded is static and shared by every generator. Only the first generator passed here
     /// is seeded with 5489, and later calls leave state untouched.
     /// </summary>
     internal unsafe static MTRand_int32 *EnsureRandomSeeded(MTRand_int32 *self)
     {
-        if (!randomSeeded)
+        if (!RandomSeeded)
         {
-            SeedRandomState(self, 5489u);
+            InitMersenneState(self, 5489u);
         }
-        randomSeeded = true;
+        RandomSeeded = true;
         return self;
     }
 
@@ -1257,8 +1311,8 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void CopyFilePath(files.filepath *self, files.filepath *_other)
     {
-        SwapStrings((std.NativeString*)self, (std.NativeString*)_other);
-        SwapStrings((std.NativeString*)((nint)self + 28), (std.NativeString*)((nint)_other + 28));
+        SwapNativeStrings((std.NativeString*)self, (std.NativeString*)_other);
+        SwapNativeStrings((std.NativeString*)((nint)self + 28), (std.NativeString*)((nint)_other + 28));
         SwapInts((int*)((nint)self + 56), (int*)((nint)_other + 56));
     }
 
@@ -1268,8 +1322,8 @@ internal partial class Module1
     /// </summary>
     internal unsafe static files.filepath *CloneFilePath(files.filepath *self, files.filepath *_other)
     {
-        AssignString((std.NativeString*)self, (std.NativeString*)_other);
-        AssignString((std.NativeString*)((nint)self + 28), (std.NativeString*)((nint)_other + 28));
+        AssignNativeString((std.NativeString*)self, (std.NativeString*)_other);
+        AssignNativeString((std.NativeString*)((nint)self + 28), (std.NativeString*)((nint)_other + 28));
         *(int*)((nint)self + 56) = *(int*)((nint)_other + 56);
         return self;
     }
@@ -1287,5 +1341,235 @@ internal partial class Module1
     internal unsafe static void ResetFileNotFoundError(files.error.file_not_found *self)
     {
         ResetFilePathError((files.error.file_path*)self);
+    }
+
+    internal static uint __native_dllmain_reason = uint.MaxValue;
+    internal static uint __native_vcclrit_reason = uint.MaxValue;
+    internal static __enative_startup_state __native_startup_state;
+    /// <summary>
+    /// The exit lists: the app domain's and the module's (begin py, end pz, capacity px), each
+    /// pointer and entry stored encoded. pi, pk and pt mark the process, the default domain and
+    /// the native start as initialised, pj the whole load; pl counts loads; oz marks exit handling
+    /// pending, oo lets one caller run it and ou records that it ran; qa is the lock object's GC
+    /// handle and qb its holders; ru is the facet list. The lists are typed void*, since Mono
+    /// cannot load a pointer to a function pointer.
+    /// </summary>
+    internal static unsafe void* __onexitbegin_app_domain;
+    internal static unsafe void* __onexitend_app_domain;
+    internal static uint __exit_list_size_app_domain;
+    internal static unsafe void* py;
+    internal static unsafe void* pz;
+    internal static uint px;
+    internal static bool pi;
+    internal static bool pj;
+    internal static bool pk;
+    internal static bool pt;
+    internal static bool ou;
+    internal static int pl;
+    internal static int oo;
+    internal static int oz;
+    internal static int qa;
+    internal static int qb;
+    internal static b.Progress.State pc;
+    internal static b.Progress.State ox;
+    internal static b.Progress.State pg;
+    internal static b.Progress.State os;
+    internal static unsafe std._Fac_node* ru;
+
+    /// <summary>
+    /// The module's start, as the C++ module's constructor was: the static set-ups, then the load.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static unsafe void StartModule()
+    {
+        ClearExitPending();
+        ClearExitCount();
+        ClearExitDone();
+        ResetLoadProgress();
+        ResetUnloadProgress();
+        ResetInitProgress();
+        ResetRegisterProgress();
+        b.LanguageSupport support;
+        InitializeHandleHolder(&support);
+        try
+        {
+            LoadCppModule(&support);
+        }
+        finally
+        {
+            ReleaseHandleHolder(&support);
+        }
+    }
+
+    /// <summary>
+    /// The stages of the load, each storing its failure message first: the exit lists, the default
+    /// domain's native start (ReportAppDomainLoadFailure) and the registration of OnProcessExit
+    /// (ReportUnloadRegistrationFailure). Exit handling is then pending.
+    /// </summary>
+    internal static unsafe void asp(b.LanguageSupport* support)
+    {
+        SetHandleMessage((g*)support, "The C++ module failed to load during process initialization.\n");
+        _initatexit_m();
+        _initatexit_app_domain();
+        pi = true;
+        ReportAppDomainLoadFailure(support);
+        ReportUnloadRegistrationFailure(support);
+        oz = 1;
+        pj = true;
+    }
+
+    /// <summary>
+    /// The default domain's native start. A start found still under way is a nested load, which
+    /// fails.
+    /// </summary>
+    internal static void asb()
+    {
+        if (__native_startup_state == __enative_startup_state.__initializing)
+        {
+            throw new System.InvalidOperationException("The native start-up of the module is already under way.");
+        }
+        if (__native_startup_state == __enative_startup_state.__uninitialized)
+        {
+            __native_startup_state = __enative_startup_state.__initialized;
+            pt = true;
+        }
+        pk = true;
+    }
+
+    /// <summary>
+    /// The default domain's uninitialisation: the process exit work.
+    /// </summary>
+    internal static unsafe void ass()
+    {
+        RunProcessExit(null);
+        ou = true;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool arx()
+    {
+        return System.AppDomain.CurrentDomain.IsDefaultAppDomain();
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool ary()
+    {
+        return !arx();
+    }
+
+    internal static void can(System.EventHandler handler)
+    {
+        System.AppDomain.CurrentDomain.ProcessExit += handler;
+        System.AppDomain.CurrentDomain.DomainUnload += handler;
+    }
+
+    internal static void cak(string message, System.Exception innerException)
+    {
+        throw new System.Exception(message, innerException);
+    }
+
+    internal static void cam(System.Exception innerException, System.Exception nestedException)
+    {
+        throw new System.AggregateException("The C++ module failed to load, and so did its cleanup.", innerException, nestedException);
+    }
+
+    internal static void atf(object value)
+    {
+        qa = (int)System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(value));
+    }
+
+    internal static object atg()
+    {
+        if (qa == 0)
+        {
+            return null;
+        }
+        return System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(qa)).Target;
+    }
+
+    internal static void ath()
+    {
+        if (qa != 0)
+        {
+            System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(qa)).Free();
+            qa = 0;
+        }
+    }
+
+    /// <summary>
+    /// A facet node owns its facet.
+    /// </summary>
+    internal static unsafe void auj(std._Fac_node* node)
+    {
+        delete((void*)*(int*)((nint)node + 4));
+    }
+
+    /// <summary>
+    /// Appends pf to the app domain's exit list, doubling the list when it is full. Returns 0 when
+    /// added, -1 when there is no list.
+    /// </summary>
+    internal static unsafe int _atexit_m_appdomain(delegate*<void> pf)
+    {
+        int result = -1;
+        if (TryEnterLock())
+        {
+            try
+            {
+                if (__onexitbegin_app_domain != null)
+                {
+                    void** begin = (void**)_decode_pointer(__onexitbegin_app_domain);
+                    void** end = (void**)_decode_pointer(__onexitend_app_domain);
+                    uint count = (uint)(end - begin);
+                    if (count == __exit_list_size_app_domain)
+                    {
+                        __exit_list_size_app_domain = count * 2u;
+                        begin = (void**)System.Runtime.InteropServices.Marshal.ReAllocHGlobal((nint)begin, (nint)(count * 2u * (uint)sizeof(void*))).ToPointer();
+                        end = begin + count;
+                    }
+                    *end = _encode_pointer((void*)pf);
+                    __onexitbegin_app_domain = _encode_pointer(begin);
+                    __onexitend_app_domain = _encode_pointer(end + 1);
+                    result = 0;
+                }
+            }
+            finally
+            {
+                TryExitLock();
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Runs a list once, newest first: it is taken off before its functions run, then freed, and
+    /// its hold on the lock object ends.
+    /// </summary>
+    internal static unsafe void RunExitList(ref void* encodedBegin, ref void* encodedEnd)
+    {
+        if (encodedBegin == null)
+        {
+            return;
+        }
+        void** begin = (void**)_decode_pointer(encodedBegin);
+        void** end = (void**)_decode_pointer(encodedEnd);
+        encodedBegin = null;
+        encodedEnd = null;
+        while (end != begin)
+        {
+            end--;
+            ((delegate*<void>)_decode_pointer(*end))();
+        }
+        System.Runtime.InteropServices.Marshal.FreeHGlobal((nint)begin);
+        DecrementLockDepth();
+    }
+
+    internal static unsafe void _app_exit_callback()
+    {
+        RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
+    }
+
+    internal static unsafe void _exit_callback()
+    {
+        RunExitList(ref py, ref pz);
     }
 }

@@ -46,27 +46,27 @@ internal partial class Module1
 
     /// <summary>
     /// Orders by length before content, so a shorter string gives a negative result: "z" sorts
-    /// before "aa". Equal-length strings go to cbw. Two empty strings return 0 without reading
+    /// before "aa". Equal-length strings go to CompareMemory. Two empty strings return 0 without reading
     /// either buffer.
     /// </summary>
     internal static unsafe int CompareNativeStrings(std.NativeString* _LeftString, std.NativeString* _RightString)
     {
-        int num1 = (int)Module1.cbi(_LeftString) - (int)Module1.cbi(_RightString);
+        int num1 = (int)Module1.GetLength(_LeftString) - (int)Module1.GetLength(_RightString);
         int num2;
         if (num1 != 0)
         {
             num2 = num1;
         }
-        else if (Module1.cbi(_LeftString) == 0U)
+        else if (Module1.GetLength(_LeftString) == 0U)
         {
             num2 = 0;
         }
         else
         {
-            sbyte* _Buf1 = Module1.cas(_LeftString);
-            sbyte* _Buf2 = Module1.cas(_RightString);
-            uint num3 = Module1.cbi(_LeftString);
-            num2 = Module1.cbw(_Buf1, _Buf2, num3);
+            sbyte* _Buf1 = Module1.GetCString(_LeftString);
+            sbyte* _Buf2 = Module1.GetCString(_RightString);
+            uint num3 = Module1.GetLength(_LeftString);
+            num2 = Module1.CompareMemory(_Buf1, _Buf2, num3);
         }
         return num2;
     }
@@ -276,7 +276,7 @@ internal partial class Module1
       std._Undefined_move_tag __unnamed004,
       std._Range_checked_iterator_tag __unnamed005)
     {
-        files.filepath* filepathPtr2 = Module1.MoveFilepathsUninitialized(_First, _Last, _Dest, _Al);
+        files.filepath* filepathPtr2 = Module1.CopyFilepathsUninitialized(_First, _Last, _Dest, _Al);
         return filepathPtr2;
     }
 
@@ -349,7 +349,7 @@ internal partial class Module1
 
     internal static unsafe sbyte* GetExceptionMessage(err.exception* self)
     {
-        sbyte* numPtr = Module1.cas((std.NativeString*)((IntPtr)self + 4));
+        sbyte* numPtr = Module1.GetCString((std.NativeString*)((IntPtr)self + 4));
         return numPtr;
     }
 
@@ -498,6 +498,55 @@ internal partial class Module1
         return self;
     }
 
+    /// <summary>
+    /// Clears the iterator's positions and makes the tag data at 20 empty: an empty attribute list
+    /// at 24, an empty name at 56, no flags and no text.
+    /// </summary>
+    internal static unsafe void InitXmlIteratorState(xml.xml_iterator* self)
+    {
+        for (int offset = 0; offset < 72; offset += 4)
+            *(int*)((IntPtr)self + offset) = 0;
+        Module1.InitAttributeRefList((xml.tag_attribute_ref_list*)((IntPtr)self + 24));
+    }
+
+    internal static unsafe void SwapStringRefs(strings.StringRef* self, strings.StringRef* _other)
+    {
+        Module1.SwapStringPointers((sbyte**)self, (sbyte**)_other);
+        Module1.SwapInt32((int*)((IntPtr)self + 4), (int*)((IntPtr)_other + 4));
+    }
+
+    /// <summary>
+    /// A tag attribute is two StringRefs, its name at 0 and its value at 8.
+    /// </summary>
+    internal static unsafe void avc(xml.tag_attribute_ref* self, xml.tag_attribute_ref* _other)
+    {
+        Module1.AssignStringRef((strings.StringRef*)self, (strings.StringRef*)_other);
+        Module1.AssignStringRef((strings.StringRef*)((IntPtr)self + 8), (strings.StringRef*)((IntPtr)_other + 8));
+    }
+
+    internal static unsafe void avd(xml.tag_attribute_ref* self)
+    {
+        Module1.DestroyStringView((strings.StringRef*)self);
+        Module1.DestroyStringView((strings.StringRef*)((IntPtr)self + 8));
+    }
+
+    /// <summary>
+    /// List assignment: self's nodes are freed, then each of _other's attributes is appended.
+    /// </summary>
+    internal static unsafe void awt(Container.NodeContainer* self, Container.NodeContainer* _other)
+    {
+        if (self == _other)
+            return;
+        Module1.ClearNodes(self);
+        Container.NodeContainer.item_node* head = (Container.NodeContainer.item_node*)((IntPtr)_other + 8);
+        for (Container.NodeContainer.item_node* node = Module1.GetNextNode(head); node != head; node = Module1.GetNextNode(node))
+            Module1.InsertTagAttributeRef(self, Module1.GetNodeData(node));
+    }
+
+    internal static unsafe Container.NodeContainer.item_node* axo(uint _size) => (Container.NodeContainer.item_node*)Module1.@new(_size);
+
+    internal static unsafe void axp(Container.NodeContainer.item_node* _node, uint _size) => Module1.delete((void*)_node);
+
     internal static unsafe strings.StringRef* AssignStringRef(strings.StringRef* self, strings.StringRef* _other)
     {
         *(uint*)self = *(uint*)_other;
@@ -522,7 +571,7 @@ internal partial class Module1
 
     /// <summary>
     /// Same length-first ordering as CompareNativeStrings, but equal lengths, zero included, always
-    /// go to ccc.
+    /// go to CompareMemory.
     /// </summary>
     internal static unsafe int CompareStringRefs(strings.StringRef* self, strings.StringRef* _other)
     {
@@ -537,7 +586,7 @@ internal partial class Module1
             sbyte* _Buf1 = Module1.GetStringData2(self);
             sbyte* _Buf2 = Module1.GetStringData2(_other);
             uint num3 = Module1.GetStringLength2(self);
-            num2 = Module1.ccc(_Buf1, _Buf2, num3);
+            num2 = Module1.CompareMemory(_Buf1, _Buf2, num3);
         }
         return num2;
     }
@@ -621,6 +670,47 @@ internal partial class Module1
     }
 
     /// <summary>
+    /// One generator state, shared by every MTRand as the seed flag is.
+    /// </summary>
+    internal static bool RandomSeeded;
+    private static readonly uint[] MersenneState = new uint[624];
+    private static int MersennePosition;
+
+    /// <summary>
+    /// The MT19937 seeding of the 624 words. The position is left at the end, so the first draw
+    /// regenerates the state.
+    /// </summary>
+    internal static unsafe void InitMersenneState(MTRand_int32* self, uint s)
+    {
+        Module1.MersenneState[0] = s;
+        for (int index = 1; index < 624; ++index)
+        {
+            uint previous = Module1.MersenneState[index - 1];
+            Module1.MersenneState[index] = 1812433253U * (previous ^ previous >> 30) + (uint)index;
+        }
+        Module1.MersennePosition = 624;
+    }
+
+    /// <summary>
+    /// The next tempered word. Seeded with 5489, the first is 3499211612.
+    /// </summary>
+    internal static unsafe uint NextRandomUInt32(MTRand_int32* self)
+    {
+        uint[] state = Module1.MersenneState;
+        if (Module1.MersennePosition == 624)
+        {
+            for (int index = 0; index < 624; ++index)
+                state[index] = state[(index + 397) % 624] ^ Module1.TwistMersenneWord(self, state[index], state[(index + 1) % 624]);
+            Module1.MersennePosition = 0;
+        }
+        uint x = state[Module1.MersennePosition++];
+        x ^= x >> 11;
+        x ^= x << 7 & 2636928640U;
+        x ^= x << 15 & 4022730752U;
+        return x ^ x >> 18;
+    }
+
+    /// <summary>
     /// Reads four bytes at _index, most significant first: bytes 01 02 03 04 give 0x01020304.
     /// Returns 0 when fewer than four bytes remain, which reads the same as a stored zero.
     /// </summary>
@@ -629,7 +719,7 @@ internal partial class Module1
       std.NativeString* _raw_info,
       uint _index)
     {
-        if (Module1.cbi(_raw_info) < _index + 4U)
+        if (Module1.GetLength(_raw_info) < _index + 4U)
             return 0;
         uint num1 = (uint)(byte)*Module1.ccw(_raw_info, _index);
         uint num2 = (uint)(byte)*Module1.ccw(_raw_info, _index + 1U);
@@ -649,7 +739,7 @@ internal partial class Module1
       std.NativeString* _raw_info,
       uint _index)
     {
-        if (Module1.cbi(_raw_info) < _index + 2U)
+        if (Module1.GetLength(_raw_info) < _index + 2U)
             return 0;
         uint num1 = (uint)(byte)*Module1.ccw(_raw_info, _index);
         uint num2 = (uint)(byte)*Module1.ccw(_raw_info, _index + 1U);
@@ -688,10 +778,10 @@ internal partial class Module1
     internal static unsafe std.FloatVector* AppendFloatValues(std.FloatVector* self, uint _Count, float _Ch)
     {
         std.FloatVector* dtPtr = self;
-        // Appends that would reach FloatVectorNpos are rejected through cce. Testing the remaining
+        // Appends that would reach FloatVectorNpos are rejected through ThrowLengthError. Testing the remaining
         // room first avoids overflow when adding _Count to the length.
         if ((uint)(Module1.FloatVectorNpos - *(int*)((IntPtr)dtPtr + 20)) <= _Count)
-            Module1.cce();
+            Module1.ThrowLengthError();
         if (0U < _Count)
         {
             uint _Newsize = (uint) * (int*)((IntPtr)dtPtr + 20) + _Count;
@@ -725,9 +815,9 @@ internal partial class Module1
     internal static unsafe bool ResizeFloatVector(std.FloatVector* self, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Trim)
     {
         std.FloatVector* dtPtr = self;
-        // Sizes above the allocator limit are rejected through cce before any buffer changes.
+        // Sizes above the allocator limit are rejected through ThrowLengthError before any buffer changes.
         if (Module1.GetMaxFloatVectorCapacity(dtPtr) < _Newsize)
-            Module1.cce();
+            Module1.ThrowLengthError();
         if ((uint)*(int*)((IntPtr)dtPtr + 24) < _Newsize)
             Module1.GrowFloatVector(dtPtr, _Newsize, (uint)*(int*)((IntPtr)dtPtr + 20));
         else if (_Trim && _Newsize < 4U)
@@ -879,6 +969,223 @@ internal partial class Module1
             return _First1;
         }
     }
+
+    internal const uint FloatVectorNpos = 0xFFFFFFFFU;
+
+    /// <summary>
+    /// The string's npos, 0xFFFFFFFF, stored where its callers read it through a pointer.
+    /// </summary>
+    internal static readonly unsafe uint* StringNpos = Module1.AllocateNpos();
+
+    private static unsafe uint* AllocateNpos()
+    {
+        uint* npos = (uint*)Module1.@new(4U);
+        *npos = Module1.FloatVectorNpos;
+        return npos;
+    }
+
+    internal static void ThrowLengthError() => throw new InvalidOperationException("The length exceeds the maximum size.");
+
+    /// <summary>
+    /// Stores the length and the zero after the last float.
+    /// </summary>
+    internal static unsafe void SetFloatVectorLength(std.FloatVector* self, uint _Newsize)
+    {
+        *(uint*)((IntPtr)self + 20) = _Newsize;
+        *(float*)((IntPtr)Module1.GetFloatVectorData(self) + (int)_Newsize * 4) = 0.0f;
+    }
+
+    /// <summary>
+    /// Moves the floats to a new heap buffer of _Newsize, keeping the first _Oldlen values. The old
+    /// heap buffer, if any, is released.
+    /// </summary>
+    internal static unsafe void GrowFloatVector(std.FloatVector* self, uint _Newsize, uint _Oldlen)
+    {
+        float* ptr = Module1.AllocateFloats((std.FloatAllocator*)self, _Newsize + 1U);
+        if (0U < _Oldlen)
+            Module1.CopyFloatsChecked(ptr, _Newsize + 1U, Module1.GetFloatVectorData(self), _Oldlen);
+        Module1.ReallocateFloatVector(self, true, 0U);
+        *(int*)((IntPtr)self + 4) = (int)ptr;
+        *(uint*)((IntPtr)self + 24) = _Newsize;
+        Module1.SetFloatVectorLength(self, _Oldlen);
+    }
+
+    internal static unsafe void FillFloatValues(std.FloatVector* self, uint _Off, uint _Count, float _Ch)
+    {
+        float* ptr = (float*)((IntPtr)Module1.GetFloatVectorData(self) + (int)_Off * 4);
+        for (uint index = 0U; index < _Count; ++index)
+            ptr[index] = _Ch;
+    }
+
+    internal static unsafe float* AllocateFloatBuffer(uint _Count, int __unnamed001) => (float*)Module1.@new(_Count * 4U);
+
+    /// <summary>
+    /// Laid out like the float string: the text sits inline from offset 4 while the capacity at 24
+    /// is below 16, else offset 4 holds a heap pointer. The length is at 20.
+    /// </summary>
+    internal static unsafe sbyte* GetCString(std.NativeString* self)
+    {
+        if (16U <= (uint)*(int*)((IntPtr)self + 24))
+            return (sbyte*)*(int*)((IntPtr)self + 4);
+        return (sbyte*)((IntPtr)self + 4);
+    }
+
+    internal static unsafe uint GetLength(std.NativeString* self) => (uint)*(int*)((IntPtr)self + 20);
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsEmpty(std.NativeString* self) => Module1.GetLength(self) == 0U;
+
+    /// <summary>
+    /// The address of character _Off; as in GetFloatAt, the position just past the last one is
+    /// accepted.
+    /// </summary>
+    internal static unsafe sbyte* ccw(std.NativeString* self, uint _Off)
+    {
+        if (_Off > Module1.GetLength(self))
+            Module1._invalid_parameter_noinfo();
+        return Module1.GetCString(self) + _Off;
+    }
+
+    internal static unsafe void SetNativeStringLength(std.NativeString* self, uint _Newsize)
+    {
+        *(uint*)((IntPtr)self + 20) = _Newsize;
+        Module1.GetCString(self)[_Newsize] = 0;
+    }
+
+    /// <summary>
+    /// The constructor from a C string.
+    /// </summary>
+    internal static unsafe std.NativeString* InitNativeString(std.NativeString* self, sbyte* _Ptr)
+    {
+        *(uint*)((IntPtr)self + 24) = 15U;
+        Module1.SetNativeStringLength(self, 0U);
+        return Module1.AppendChars(self, _Ptr, Module1.GetCStringLength(_Ptr));
+    }
+
+    /// <summary>
+    /// Appends _Count characters. A text that outgrows the capacity moves to a heap buffer whose
+    /// capacity has its low four bits set, so it is at least 16.
+    /// </summary>
+    internal static unsafe std.NativeString* AppendChars(std.NativeString* self, sbyte* _Ptr, uint _Count)
+    {
+        uint length = Module1.GetLength(self);
+        if ((uint)*(int*)((IntPtr)self + 24) < length + _Count)
+        {
+            uint capacity = length + _Count | 15U;
+            sbyte* buffer = (sbyte*)Module1.@new(capacity + 1U);
+            Module1.memcpy((void*)buffer, (void*)Module1.GetCString(self), length);
+            Module1.FreeNativeString(self);
+            *(int*)((IntPtr)self + 4) = (int)buffer;
+            *(uint*)((IntPtr)self + 24) = capacity;
+        }
+        Module1.memcpy((void*)(Module1.GetCString(self) + length), (void*)_Ptr, _Count);
+        Module1.SetNativeStringLength(self, length + _Count);
+        return self;
+    }
+
+    /// <summary>
+    /// Deep copy: self gets a buffer of its own.
+    /// </summary>
+    internal static unsafe std.NativeString* AssignNativeString(std.NativeString* self, std.NativeString* _Right)
+    {
+        if (self != _Right)
+        {
+            Module1.SetNativeStringLength(self, 0U);
+            Module1.AppendChars(self, Module1.GetCString(_Right), Module1.GetLength(_Right));
+        }
+        return self;
+    }
+
+    /// <summary>
+    /// Exchanges the buffer, length and capacity (offsets 4 to 27); the owner word at 0 stays.
+    /// </summary>
+    internal static unsafe void SwapNativeStrings(std.NativeString* self, std.NativeString* _Right)
+    {
+        for (int offset = 4; offset < 28; offset += 4)
+            Module1.SwapInt32((int*)((IntPtr)self + offset), (int*)((IntPtr)_Right + offset));
+    }
+
+    /// <summary>
+    /// The destructor: a heap buffer is freed, and the string is left empty and inline.
+    /// </summary>
+    internal static unsafe void FreeNativeString(std.NativeString* self)
+    {
+        if (16U <= (uint)*(int*)((IntPtr)self + 24))
+            Module1.delete((void*)*(int*)((IntPtr)self + 4));
+        *(uint*)((IntPtr)self + 24) = 15U;
+        Module1.SetNativeStringLength(self, 0U);
+    }
+
+    /// <summary>
+    /// The last _Ch at or before _Off, or npos.
+    /// </summary>
+    internal static unsafe uint FindLastOf(std.NativeString* self, sbyte _Ch, uint _Off)
+    {
+        uint length = Module1.GetLength(self);
+        if (length == 0U)
+            return *Module1.StringNpos;
+        for (uint index = _Off < length ? _Off : length - 1U; ; --index)
+        {
+            if (Module1.GetCString(self)[index] == _Ch)
+                return index;
+            if (index == 0U)
+                return *Module1.StringNpos;
+        }
+    }
+
+    /// <summary>
+    /// The first character from _Off on that is not _Ch, or npos.
+    /// </summary>
+    internal static unsafe uint FindFirstNotOf(std.NativeString* self, sbyte _Ch, uint _Off)
+    {
+        for (uint index = _Off; index < Module1.GetLength(self); ++index)
+        {
+            if (Module1.GetCString(self)[index] != _Ch)
+                return index;
+        }
+        return *Module1.StringNpos;
+    }
+
+    /// <summary>
+    /// The first _Ch from _Off on, or npos.
+    /// </summary>
+    internal static unsafe uint FindCharFrom(std.NativeString* self, sbyte _Ch, uint _Off)
+    {
+        for (uint index = _Off; index < Module1.GetLength(self); ++index)
+        {
+            if (Module1.GetCString(self)[index] == _Ch)
+                return index;
+        }
+        return *Module1.StringNpos;
+    }
+
+    /// <summary>
+    /// Cuts the string at _Off; an offset at or past the end leaves it as it is.
+    /// </summary>
+    internal static unsafe void EraseFrom(std.NativeString* self, uint _Off)
+    {
+        if (_Off < Module1.GetLength(self))
+            Module1.SetNativeStringLength(self, _Off);
+    }
+
+    /// <summary>
+    /// Marshals _Count characters to a System.String through the ANSI to UTF-16 conversion.
+    /// </summary>
+    internal static unsafe string awi(sbyte* _Ptr, uint _Count)
+    {
+        uint size = Module1.GetWideCharCount(_Ptr, _Count);
+        char* buffer = (char*)Module1.@new(size * 2U);
+        try
+        {
+            Module1.ConvertMultiByteToWide(buffer, size, _Ptr, _Count);
+            return new string(buffer, 0, (int)size - 1);
+        }
+        finally
+        {
+            Module1.delete((void*)buffer);
+        }
+    }
+
 }
 
 namespace std
@@ -891,7 +1198,7 @@ namespace std
     internal struct NativeString
     {
         [SpecialName]
-        public static unsafe void CopyNativeString(std.NativeString* this_1, std.NativeString* _str) => Module1.AssignNativeStringValue(this_1, _str);
+        public static unsafe void CopyNativeString(std.NativeString* this_1, std.NativeString* _str) => Module1.AssignNativeString(this_1, _str);
 
         [SpecialName]
         public static unsafe void ReleaseNativeString(std.NativeString* this_1) => Module1.FreeNativeString(this_1);
