@@ -1,13 +1,30 @@
-// Helpers for the tests: library strings and filepaths made from .NET strings, as the rest of the
-// program makes them from its own C strings.
+// Helpers for the tests: the library's strings and C strings made from .NET strings, as the rest of
+// the program makes them from its own.
 internal static unsafe class Native
 {
+    internal static sbyte* CString(string text)
+    {
+        byte[] bytes = System.Text.Encoding.Default.GetBytes(text + "\0");
+        var chars = (sbyte*)Module1.@new((uint)bytes.Length);
+        System.Runtime.InteropServices.Marshal.Copy(bytes, 0, (System.IntPtr)chars, bytes.Length);
+        return chars;
+    }
+
     internal static std.NativeString* String(string text)
     {
         var native = (std.NativeString*)Module1.@new(28u);
-        fixed (byte* bytes = System.Text.Encoding.Default.GetBytes(text + "\0"))
+        sbyte* chars = CString(text);
+        Module1.InitNativeString(native, chars);
+        Module1.delete(chars);
+        return native;
+    }
+
+    internal static std.NativeString* Bytes(params byte[] bytes)
+    {
+        std.NativeString* native = String("");
+        fixed (byte* data = bytes)
         {
-            Module1.InitNativeString(native, (sbyte*)bytes);
+            Module1.AppendChars(native, (sbyte*)data, (uint)bytes.Length);
         }
         return native;
     }
