@@ -8,7 +8,7 @@ using Xunit;
 
 public unsafe class DialogsTests
 {
-    private static void OnStaThread(Action action)
+    private static void OnThread(ApartmentState apartment, Action action)
     {
         Exception failure = null;
         var thread = new Thread(() =>
@@ -22,12 +22,12 @@ public unsafe class DialogsTests
                 failure = exception;
             }
         });
-        thread.SetApartmentState(ApartmentState.STA);
+        thread.SetApartmentState(apartment);
         thread.Start();
         Assert.True(thread.Join(60000));
         if (failure != null)
         {
-            throw new Exception("On the STA thread", failure);
+            throw new Exception("On the test's thread", failure);
         }
     }
 
@@ -44,7 +44,7 @@ public unsafe class DialogsTests
     {
         string[] seen = null;
         bool shown = false;
-        OnStaThread(() =>
+        OnThread(ApartmentState.STA, () =>
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (sender, arguments) =>
@@ -103,7 +103,7 @@ public unsafe class DialogsTests
     {
         std.NativeString* key = Native.String("ABCD-1234");
         std.NativeString* empty = Native.String("");
-        OnStaThread(() =>
+        OnThread(ApartmentState.STA, () =>
         {
             Module1.CopyTextToClipboard(key);
             Assert.Equal("ABCD-1234", Clipboard.GetText());
@@ -143,29 +143,10 @@ public unsafe class DialogsTests
         Module1.delete(cursor);
     }
 
-    private static void OnNewThread(Action action)
-    {
-        Exception failure = null;
-        var thread = new Thread(() =>
-        {
-            try
-            {
-                action();
-            }
-            catch (Exception exception)
-            {
-                failure = exception;
-            }
-        });
-        thread.Start();
-        thread.Join();
-        Assert.Null(failure);
-    }
-
     [Fact]
     public void ComGuardUndoesOnlyItsOwnInitialisation()
     {
-        OnNewThread(() =>
+        OnThread(ApartmentState.MTA, () =>
         {
             sbyte first, second;
             Module1.InitComGuard((platform.com_init*)&first);
@@ -176,7 +157,7 @@ public unsafe class DialogsTests
             // Both counted, so the thread is free for the other mode.
             Assert.Equal(0, Module1.CoInitializeEx(0, 2u));
         });
-        OnNewThread(() =>
+        OnThread(ApartmentState.MTA, () =>
         {
             Assert.Equal(0, Module1.CoInitializeEx(0, 2u));
             sbyte guard;

@@ -8,7 +8,7 @@ namespace std
     internal struct FloatVector
     { }
 
-    [StructLayout(LayoutKind.Sequential, Size = 28)]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
     [NativeCppClass]
     internal struct FloatVectorBase
     { }
@@ -42,7 +42,7 @@ namespace std
         { }
     }
 
-    [StructLayout(LayoutKind.Sequential, Size = 68)]
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
     [NativeCppClass]
     internal struct HashTreeNode
     {
@@ -77,17 +77,17 @@ namespace std
     internal struct AuxAllocator
     { }
 
-    [StructLayout(LayoutKind.Sequential, Size = 28)]
+    [StructLayout(LayoutKind.Sequential, Size = 20)]
     [NativeCppClass]
     internal struct LkNode
     { }
 
-    [StructLayout(LayoutKind.Sequential, Size = 28)]
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
     [NativeCppClass]
     internal struct LlNode
     { }
 
-    [StructLayout(LayoutKind.Sequential, Size = 28)]
+    [StructLayout(LayoutKind.Sequential, Size = 16)]
     [NativeCppClass]
     internal struct LmNode
     { }
