@@ -19,7 +19,9 @@ public unsafe class ModuleTests
     [Fact]
     public void ExitFunctionsRunOnceNewestFirstAtExit()
     {
-        // The module's start has built both exit lists and is waiting for the exit.
+        // The module's start (finished, should another test's thread have begun it) has built both
+        // exit lists and is waiting for the exit.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunModuleConstructor(typeof(Module1).Module.ModuleHandle);
         Assert.True(Module1.IsInitialized());
         Assert.True(Module1.__onexitbegin_app_domain != null && Module1.py != null);
         Module1._AtModuleExit_m(&First);
