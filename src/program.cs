@@ -1042,7 +1042,7 @@ internal partial class Module1
     /// <summary>
     /// Spins until the lock word goes from 0 to 1.
     /// </summary>
-    internal static unsafe void cay(int* _lock)
+    internal static unsafe void cay(int *_lock)
     {
         while (System.Threading.Interlocked.CompareExchange(ref *_lock, 1, 0) != 0)
         {
@@ -1406,7 +1406,7 @@ internal partial class Module1
     /// domain's native start (ReportAppDomainLoadFailure) and the registration of OnProcessExit
     /// (ReportUnloadRegistrationFailure). Exit handling is then pending.
     /// </summary>
-    internal static unsafe void asp(b.LanguageSupport* support)
+    internal static unsafe void asp(b.LanguageSupport *support)
     {
         SetHandleMessage((g*)support, "The C++ module failed to load during process initialization.\n");
         _initatexit_m();
@@ -1499,7 +1499,7 @@ internal partial class Module1
     /// <summary>
     /// A facet node owns its facet.
     /// </summary>
-    internal static unsafe void auj(std._Fac_node* node)
+    internal static unsafe void auj(std._Fac_node *node)
     {
         delete((void*)*(int*)((nint)node + 4));
     }

@@ -12,9 +12,7 @@ namespace b
     {
         internal enum State
         {
-            Uninitialized,
-            Started,
-            Completed
+            Uninitialized
         }
     }
 
