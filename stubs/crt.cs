@@ -102,9 +102,12 @@ internal partial class Module1
         return (void*)((nint)pointer ^ PointerCookie);
     }
 
+    /// <summary>
+    /// The encoding is an XOR with the process's cookie, so decoding repeats it.
+    /// </summary>
     internal static unsafe void* _decode_pointer(void* pointer)
     {
-        return (void*)((nint)pointer ^ PointerCookie);
+        return _encode_pointer(pointer);
     }
 
     internal static void cau(int lockIndex)

@@ -5,20 +5,39 @@ internal partial class Module1
 {
     private static readonly System.Collections.Generic.Dictionary<int, System.Collections.Generic.Queue<string[]>> FindHandles = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.Queue<string[]>>();
     private static int NextFindHandle = 1;
+    private static readonly System.Collections.Generic.Dictionary<nint, int> GlobalLockCounts = new System.Collections.Generic.Dictionary<nint, int>();
 
     internal static unsafe void* GlobalAlloc(uint flags, uint bytes)
     {
         return @new(bytes);
     }
 
+    /// <summary>
+    /// The handle is the block itself. Each lock is counted, and GlobalUnlock returns the locks
+    /// still held, 0 once the block is unlocked.
+    /// </summary>
     internal static unsafe void* GlobalLock(void* memory)
     {
+        GlobalLockCounts.TryGetValue((nint)memory, out int count);
+        GlobalLockCounts[(nint)memory] = count + 1;
         return memory;
     }
 
     internal static unsafe int GlobalUnlock(void* memory)
     {
-        return 0;
+        if (!GlobalLockCounts.TryGetValue((nint)memory, out int count))
+        {
+            return 0;
+        }
+        if (count == 1)
+        {
+            GlobalLockCounts.Remove((nint)memory);
+        }
+        else
+        {
+            GlobalLockCounts[(nint)memory] = count - 1;
+        }
+        return count - 1;
     }
 
     internal static unsafe int InterlockedExchangeAdd(int* addend, int value)

@@ -8,6 +8,7 @@ internal partial class Module1
     internal static readonly System.Collections.Generic.List<int> DestroyedHandles = new System.Collections.Generic.List<int>();
     internal static readonly System.Collections.Generic.List<uint> SentMessages = new System.Collections.Generic.List<uint>();
     internal static int CurrentCursor;
+    private static bool ClipboardOpen;
     private static int NextImageHandle = 0x10000;
 
     /// <summary>
@@ -23,11 +24,19 @@ internal partial class Module1
 
     internal static int OpenClipboard(int hWndNewOwner)
     {
+        ClipboardOpen = true;
         return 1;
     }
 
+    /// <summary>
+    /// As on Windows, the clipboard is emptied and set only while it is open.
+    /// </summary>
     internal static int EmptyClipboard()
     {
+        if (!ClipboardOpen)
+        {
+            return 0;
+        }
         System.Windows.Forms.Clipboard.Clear();
         return 1;
     }
@@ -37,7 +46,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* SetClipboardData(uint uFormat, void* hMem)
     {
-        if (uFormat != 1u)
+        if (uFormat != 1u || !ClipboardOpen)
         {
             return null;
         }
@@ -48,6 +57,11 @@ internal partial class Module1
 
     internal static int CloseClipboard()
     {
+        if (!ClipboardOpen)
+        {
+            return 0;
+        }
+        ClipboardOpen = false;
         return 1;
     }
 
