@@ -1042,7 +1042,7 @@ internal partial class Module1
     /// <summary>
     /// Spins until the lock word goes from 0 to 1.
     /// </summary>
-    internal static unsafe void cay(int *_lock)
+    internal unsafe static void cay(int *_lock)
     {
         while (System.Threading.Interlocked.CompareExchange(ref *_lock, 1, 0) != 0)
         {
@@ -1189,7 +1189,7 @@ internal partial class Module1
     /// <summary>
     /// Opens the iterator on a copy of _path, at its first segment.
     /// </summary>
-    internal static unsafe strings.url_iterator *InitUrlIterator(strings.url_iterator *self, std.NativeString *_path)
+    internal unsafe static strings.url_iterator *InitUrlIterator(strings.url_iterator *self, std.NativeString *_path)
     {
         InitNativeString((std.NativeString*)self, GetCString(_path));
         *(int*)((nint)self + 28) = 0;
@@ -1201,7 +1201,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs result from the current segment, the characters from offset 28 up to 32.
     /// </summary>
-    internal static unsafe std.NativeString *GetUrlSegment(strings.url_iterator *self, std.NativeString *result)
+    internal unsafe static std.NativeString *GetUrlSegment(strings.url_iterator *self, std.NativeString *result)
     {
         InitNativeString(result, GetCString((std.NativeString*)self) + *(int*)((nint)self + 28));
         EraseFrom(result, (uint)(*(int*)((nint)self + 32) - *(int*)((nint)self + 28)));
@@ -1354,11 +1354,11 @@ internal partial class Module1
     /// handle and qb its holders; ru is the facet list. The lists are typed void*, since Mono
     /// cannot load a pointer to a function pointer.
     /// </summary>
-    internal static unsafe void* __onexitbegin_app_domain;
-    internal static unsafe void* __onexitend_app_domain;
+    internal unsafe static void *__onexitbegin_app_domain;
+    internal unsafe static void *__onexitend_app_domain;
     internal static uint __exit_list_size_app_domain;
-    internal static unsafe void* py;
-    internal static unsafe void* pz;
+    internal unsafe static void *py;
+    internal unsafe static void *pz;
     internal static uint px;
     internal static bool pi;
     internal static bool pj;
@@ -1374,13 +1374,13 @@ internal partial class Module1
     internal static b.Progress.State ox;
     internal static b.Progress.State pg;
     internal static b.Progress.State os;
-    internal static unsafe std._Fac_node* ru;
+    internal unsafe static std._Fac_node *ru;
 
     /// <summary>
     /// The module's start, as the C++ module's constructor was: the static set-ups, then the load.
     /// </summary>
     [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static unsafe void StartModule()
+    internal unsafe static void StartModule()
     {
         ClearExitPending();
         ClearExitCount();
@@ -1406,7 +1406,7 @@ internal partial class Module1
     /// domain's native start (ReportAppDomainLoadFailure) and the registration of OnProcessExit
     /// (ReportUnloadRegistrationFailure). Exit handling is then pending.
     /// </summary>
-    internal static unsafe void asp(b.LanguageSupport *support)
+    internal unsafe static void asp(b.LanguageSupport *support)
     {
         SetHandleMessage((g*)support, "The C++ module failed to load during process initialization.\n");
         _initatexit_m();
@@ -1419,15 +1419,10 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The default domain's native start. A start found still under way is a nested load, which
-    /// fails.
+    /// The default domain's native start.
     /// </summary>
     internal static void asb()
     {
-        if (__native_startup_state == __enative_startup_state.__initializing)
-        {
-            throw new System.InvalidOperationException("The native start-up of the module is already under way.");
-        }
         if (__native_startup_state == __enative_startup_state.__uninitialized)
         {
             __native_startup_state = __enative_startup_state.__initialized;
@@ -1439,7 +1434,7 @@ internal partial class Module1
     /// <summary>
     /// The default domain's uninitialisation: the process exit work.
     /// </summary>
-    internal static unsafe void ass()
+    internal unsafe static void ass()
     {
         RunProcessExit(null);
         ou = true;
@@ -1448,7 +1443,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool arx()
     {
-        return System.AppDomain.CurrentDomain.IsDefaultAppDomain();
+        return AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1457,25 +1452,25 @@ internal partial class Module1
         return !arx();
     }
 
-    internal static void can(System.EventHandler handler)
+    internal static void can(EventHandler handler)
     {
-        System.AppDomain.CurrentDomain.ProcessExit += handler;
-        System.AppDomain.CurrentDomain.DomainUnload += handler;
+        AppDomain.CurrentDomain.ProcessExit += handler;
+        AppDomain.CurrentDomain.DomainUnload += handler;
     }
 
-    internal static void cak(string message, System.Exception innerException)
+    internal static void cak(string message, Exception innerException)
     {
-        throw new System.Exception(message, innerException);
+        throw new Exception(message, innerException);
     }
 
-    internal static void cam(System.Exception innerException, System.Exception nestedException)
+    internal static void cam(Exception innerException, Exception nestedException)
     {
-        throw new System.AggregateException("The C++ module failed to load, and so did its cleanup.", innerException, nestedException);
+        throw new AggregateException("The C++ module failed to load, and so did its cleanup.", innerException, nestedException);
     }
 
     internal static void atf(object value)
     {
-        qa = (int)System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(value));
+        qa = (int)GCHandle.ToIntPtr(GCHandle.Alloc(value));
     }
 
     internal static object atg()
@@ -1484,14 +1479,14 @@ internal partial class Module1
         {
             return null;
         }
-        return System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(qa)).Target;
+        return GCHandle.FromIntPtr(new IntPtr(qa)).Target;
     }
 
     internal static void ath()
     {
         if (qa != 0)
         {
-            System.Runtime.InteropServices.GCHandle.FromIntPtr(new System.IntPtr(qa)).Free();
+            GCHandle.FromIntPtr(new IntPtr(qa)).Free();
             qa = 0;
         }
     }
@@ -1499,7 +1494,7 @@ internal partial class Module1
     /// <summary>
     /// A facet node owns its facet.
     /// </summary>
-    internal static unsafe void auj(std._Fac_node *node)
+    internal unsafe static void auj(std._Fac_node *node)
     {
         delete((void*)*(int*)((nint)node + 4));
     }
@@ -1508,7 +1503,7 @@ internal partial class Module1
     /// Appends pf to the app domain's exit list, doubling the list when it is full. Returns 0 when
     /// added, -1 when there is no list.
     /// </summary>
-    internal static unsafe int _atexit_m_appdomain(delegate*<void> pf)
+    internal unsafe static int _atexit_m_appdomain(delegate*<void> pf)
     {
         int result = -1;
         if (TryEnterLock())
@@ -1523,7 +1518,7 @@ internal partial class Module1
                     if (count == __exit_list_size_app_domain)
                     {
                         __exit_list_size_app_domain = count * 2u;
-                        begin = (void**)System.Runtime.InteropServices.Marshal.ReAllocHGlobal((nint)begin, (nint)(count * 2u * (uint)sizeof(void*))).ToPointer();
+                        begin = (void**)Marshal.ReAllocHGlobal((nint)begin, (nint)(count * 2u * (uint)sizeof(void*))).ToPointer();
                         end = begin + count;
                     }
                     *end = _encode_pointer((void*)pf);
@@ -1544,7 +1539,7 @@ internal partial class Module1
     /// Runs a list once, newest first: it is taken off before its functions run, then freed, and
     /// its hold on the lock object ends.
     /// </summary>
-    internal static unsafe void RunExitList(ref void* encodedBegin, ref void* encodedEnd)
+    internal unsafe static void RunExitList(ref void *encodedBegin, ref void *encodedEnd)
     {
         if (encodedBegin == null)
         {
@@ -1559,16 +1554,16 @@ internal partial class Module1
             end--;
             ((delegate*<void>)_decode_pointer(*end))();
         }
-        System.Runtime.InteropServices.Marshal.FreeHGlobal((nint)begin);
+        Marshal.FreeHGlobal((nint)begin);
         DecrementLockDepth();
     }
 
-    internal static unsafe void _app_exit_callback()
+    internal unsafe static void _app_exit_callback()
     {
         RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
     }
 
-    internal static unsafe void _exit_callback()
+    internal unsafe static void _exit_callback()
     {
         RunExitList(ref py, ref pz);
     }

@@ -56,16 +56,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Code page 3 is this thread's ANSI code page, here the system default. A count of -1 reads to
-    /// the terminator and counts it. A null buffer of size 0 asks for the length; too small a
-    /// buffer, or no input, gives 0.
+    /// Code page 3 is this thread's ANSI code page, here the system default. A null buffer of size 0
+    /// asks for the length; too small a buffer, or no input, gives 0.
     /// </summary>
     internal static unsafe int MultiByteToWideChar(uint codePage, uint flags, sbyte* source, int count, char* destination, int size)
     {
-        if (count < 0)
-        {
-            count = (int)GetCStringLength(source) + 1;
-        }
         if (count == 0)
         {
             return 0;
@@ -153,8 +148,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Fills a WIN32_FIND_DATAA from the next entry (name, path): attributes at 0, size high at 28
-    /// and low at 32, the name at 44. No entry left gives 0.
+    /// Fills a WIN32_FIND_DATAA from the next entry (name, path): attributes at 0, the name at 44.
+    /// No entry left gives 0.
     /// </summary>
     private static unsafe int FillFindData(System.Collections.Generic.Queue<string[]> entries, void* findData)
     {
@@ -169,12 +164,6 @@ internal partial class Module1
             data[i] = 0;
         }
         *(uint*)data = GetAttributes(entry[1]);
-        if (System.IO.File.Exists(entry[1]))
-        {
-            long size = new System.IO.FileInfo(entry[1]).Length;
-            *(uint*)(data + 28) = (uint)(size >> 32);
-            *(uint*)(data + 32) = (uint)size;
-        }
         byte[] name = System.Text.Encoding.Default.GetBytes(entry[0]);
         System.Runtime.InteropServices.Marshal.Copy(name, 0, (nint)(data + 44), System.Math.Min(name.Length, 259));
         return 1;

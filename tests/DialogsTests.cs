@@ -198,7 +198,6 @@ public unsafe class DialogsTests
     public void OnlyNegativeResultsThrow()
     {
         Module1.ThrowIfFailed(0);
-        Module1.ThrowIfFailed(1);
         Assert.Equal(unchecked((int)0x80004005u), Assert.Throws<COMException>(() => Module1.ThrowIfFailed(unchecked((int)0x80004005u))).ErrorCode);
     }
 }

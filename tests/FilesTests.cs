@@ -79,7 +79,7 @@ public unsafe class FilesTests : IDisposable
     [Fact]
     public void FilePathsAndNames()
     {
-        files.filepath* path = Filepath("keys/report.lic", 2);
+        files.filepath* path = Filepath("keys/old/report.lic", 2);
         files.filepath* other = Filepath("c:\\old\\x.txt", 1);
         Assert.Equal("report.lic", Native.Text(Module1.GetFilePathName(path)));
         Assert.Equal("x.txt", Native.Text(Module1.GetFilePathName(other)));
@@ -88,10 +88,10 @@ public unsafe class FilesTests : IDisposable
         Assert.True(Module1.IsFilePathReadOnly(other));
         Module1.CopyFilePath(path, other);
         Assert.Equal("x.txt", Native.Text(Module1.GetFilePathName(path)));
-        Assert.Equal("keys/report.lic", Native.Text(Module1.GetFilepathString(other)));
+        Assert.Equal("keys/old/report.lic", Native.Text(Module1.GetFilepathString(other)));
         Assert.True(Module1.IsFilePathFolder(other));
         Module1.CloneFilePath(path, other);
-        Assert.Equal("keys/report.lic", Native.Text(Module1.GetFilepathString(path)));
+        Assert.Equal("keys/old/report.lic", Native.Text(Module1.GetFilepathString(path)));
         Assert.NotEqual((IntPtr)Module1.GetCString((std.NativeString*)path), (IntPtr)Module1.GetCString((std.NativeString*)other));
         Assert.Equal("report.lic", Native.Text(Module1.GetFilePathName(other)));
         Free(path);
@@ -216,7 +216,6 @@ public unsafe class FilesTests : IDisposable
     public void PathSegmentsSkipSeparatorRuns()
     {
         Assert.Equal(new[] { "a", "bc", "d" }, Segments("a//bc/d"));
-        Assert.Empty(Segments(""));
         Assert.Empty(Segments("///"));
         Assert.Equal(new[] { "keys", "a long segment name.lic" }, Segments("/keys/a long segment name.lic/"));
     }

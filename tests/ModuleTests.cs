@@ -43,29 +43,4 @@ public unsafe class ModuleTests
         Module1._app_exit_callback();
         Assert.Equal(2, Ran.Count);
     }
-
-    private static void LoadWhileTheStartIsUnderWay()
-    {
-        Module1.__native_startup_state = __enative_startup_state.__initializing;
-        var support = (b.LanguageSupport*)Module1.@new(4u);
-        Module1.InitializeHandleHolder(support);
-        Module1.LoadCppModule(support);
-    }
-
-    [Fact]
-    public void FailedStageComesOutAsLoadException()
-    {
-        // In a domain of its own, where the module has started afresh.
-        AppDomain domain = AppDomain.CreateDomain("load", null, AppDomain.CurrentDomain.SetupInformation);
-        try
-        {
-            var failure = Assert.Throws<Exception>(() => domain.DoCallBack(LoadWhileTheStartIsUnderWay));
-            Assert.Equal("The C++ module failed to load while attempting to initialize the default appdomain.\n", failure.Message);
-            Assert.IsType<InvalidOperationException>(failure.InnerException);
-        }
-        finally
-        {
-            AppDomain.Unload(domain);
-        }
-    }
 }

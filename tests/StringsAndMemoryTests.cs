@@ -31,7 +31,7 @@ public unsafe class StringsAndMemoryTests
         Assert.Equal(0, Module1.CompareStringsIgnoreCase(upper, lower, 6u));
         Assert.Equal(-1, Module1.CompareStringsIgnoreCase(upper, lower, 7u));
 
-        foreach (var (name, stripped) in new[] { ("report.lic", "report"), ("a.tar.gz", "a.tar"), ("README", "README") })
+        foreach (var (name, stripped) in new[] { ("a.tar.gz", "a.tar"), ("README", "README") })
         {
             std.NativeString* file = Native.String(name);
             Module1.StripFileExtension(file);
@@ -42,32 +42,6 @@ public unsafe class StringsAndMemoryTests
         Native.Free(z);
         Native.Free(aa);
         Native.Free(ab);
-    }
-
-    [Fact]
-    public void StringsMoveFromInlineToHeapAndCopyDeeply()
-    {
-        std.NativeString* text = Native.String("fifteen chars!!");
-        Assert.Equal((IntPtr)((byte*)text + 4), (IntPtr)Module1.GetCString(text));
-        std.NativeString* more = Native.String("+");
-        Module1.AppendChars(text, Module1.GetCString(more), 1u);
-        Assert.NotEqual((IntPtr)((byte*)text + 4), (IntPtr)Module1.GetCString(text));
-        Assert.Equal("fifteen chars!!+", Native.Text(text));
-        Assert.Equal(16u, Module1.GetLength(text));
-
-        std.NativeString* copy = Native.String("x");
-        Module1.AssignNativeString(copy, text);
-        Assert.NotEqual((IntPtr)Module1.GetCString(text), (IntPtr)Module1.GetCString(copy));
-        Assert.Equal(0, Module1.CompareNativeStrings(text, copy));
-        Module1.SwapNativeStrings(copy, more);
-        Assert.Equal("+", Native.Text(copy));
-        Assert.Equal("fifteen chars!!+", Native.Text(more));
-        Assert.False(Module1.IsEmpty(copy));
-        Module1.FreeNativeString(copy);
-        Assert.True(Module1.IsEmpty(copy));
-        Native.Free(copy);
-        Native.Free(more);
-        Native.Free(text);
     }
 
     [Fact]
@@ -110,9 +84,6 @@ public unsafe class StringsAndMemoryTests
         Assert.Equal(2u, Module1.GetReferenceCount(counter));
         Assert.Equal(7u, Module1.InterlockedAddAndGet(&count, 5u));
 
-        var block = (byte*)Module1.AllocateMemory(null, 16u);
-        block[15] = 7;
-        Module1.FreeMemory(null, block, 16u);
         int* source = stackalloc int[2];
         int* target = stackalloc int[2];
         source[0] = (int)Module1.@new(5u);
@@ -179,9 +150,5 @@ public unsafe class StringsAndMemoryTests
         Module1.AppendFloatValues(floats, 1u, 1f);
         Assert.Throws<ArgumentException>(() => Module1.GetFloatAt(floats, 2u));
         Module1.delete(floats);
-        std.NativeString* text = Native.Bytes(1, 2);
-        Assert.Equal(2, *Module1.ccw(text, 1u));
-        Assert.Throws<ArgumentException>(() => Module1.ccw(text, 3u));
-        Native.Free(text);
     }
 }

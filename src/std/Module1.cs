@@ -46,8 +46,8 @@ internal partial class Module1
 
     /// <summary>
     /// Orders by length before content, so a shorter string gives a negative result: "z" sorts
-    /// before "aa". Equal-length strings go to CompareMemory. Two empty strings return 0 without reading
-    /// either buffer.
+    /// before "aa". Equal-length strings go to CompareMemory. Two empty strings return 0 without
+    /// reading either buffer.
     /// </summary>
     internal static unsafe int CompareNativeStrings(std.NativeString* _LeftString, std.NativeString* _RightString)
     {
@@ -778,8 +778,8 @@ internal partial class Module1
     internal static unsafe std.FloatVector* AppendFloatValues(std.FloatVector* self, uint _Count, float _Ch)
     {
         std.FloatVector* dtPtr = self;
-        // Appends that would reach FloatVectorNpos are rejected through ThrowLengthError. Testing the remaining
-        // room first avoids overflow when adding _Count to the length.
+        // Appends that would reach FloatVectorNpos are rejected through ThrowLengthError. Testing the
+        // remaining room first avoids overflow when adding _Count to the length.
         if ((uint)(Module1.FloatVectorNpos - *(int*)((IntPtr)dtPtr + 20)) <= _Count)
             Module1.ThrowLengthError();
         if (0U < _Count)
@@ -815,7 +815,8 @@ internal partial class Module1
     internal static unsafe bool ResizeFloatVector(std.FloatVector* self, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Trim)
     {
         std.FloatVector* dtPtr = self;
-        // Sizes above the allocator limit are rejected through ThrowLengthError before any buffer changes.
+        // Sizes above the allocator limit are rejected through ThrowLengthError before any buffer
+        // changes.
         if (Module1.GetMaxFloatVectorCapacity(dtPtr) < _Newsize)
             Module1.ThrowLengthError();
         if ((uint)*(int*)((IntPtr)dtPtr + 24) < _Newsize)

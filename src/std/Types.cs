@@ -20,11 +20,6 @@ namespace std
 
     [StructLayout(LayoutKind.Sequential, Size = 28)]
     [NativeCppClass]
-    internal struct CharBase
-    { }
-
-    [StructLayout(LayoutKind.Sequential, Size = 28)]
-    [NativeCppClass]
     internal struct CharSequence
     { }
 
