@@ -87,9 +87,12 @@ internal partial class Module1
         return System.IO.File.Exists(path) || System.IO.Directory.Exists(path);
     }
 
+    /// <summary>
+    /// The parent of a path that ends in a separator is that of the folder it names.
+    /// </summary>
     private static bool ParentExists(string path)
     {
-        string parent = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path));
+        string parent = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path).TrimEnd(System.IO.Path.DirectorySeparatorChar));
         return parent == null || System.IO.Directory.Exists(parent);
     }
 
@@ -107,7 +110,8 @@ internal partial class Module1
     internal static unsafe int DeleteFileA(sbyte* fileName)
     {
         string path = ToHostPath(fileName);
-        if (!System.IO.File.Exists(path))
+        // A read-only file is refused and stays.
+        if (!System.IO.File.Exists(path) || (GetAttributes(path) & 0x1u) != 0u)
         {
             return 0;
         }

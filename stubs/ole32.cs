@@ -6,13 +6,26 @@ internal partial class Module1
     private static int ComInitCount;
     [System.ThreadStatic]
     private static uint ComApartmentMode;
+    [System.ThreadStatic]
+    private static bool ComApartmentSeen;
 
     /// <summary>
     /// S_OK (0) the first time on a thread, S_FALSE (1) again in the same mode, and
-    /// RPC_E_CHANGED_MODE for the other mode (2, apartment-threaded, against 0, multithreaded).
+    /// RPC_E_CHANGED_MODE for the other mode (2, apartment-threaded, against 0, multithreaded). A
+    /// thread that .NET put in the STA is apartment-threaded from the start, with the runtime's hold
+    /// counted.
     /// </summary>
     internal static int CoInitializeEx(int pvReserved, uint dwCoInit)
     {
+        if (!ComApartmentSeen)
+        {
+            ComApartmentSeen = true;
+            if (System.Threading.Thread.CurrentThread.GetApartmentState() == System.Threading.ApartmentState.STA)
+            {
+                ComApartmentMode = 2u;
+                ComInitCount = 1;
+            }
+        }
         uint mode = dwCoInit & 2u;
         if (ComInitCount != 0 && mode != ComApartmentMode)
         {

@@ -157,9 +157,9 @@ public unsafe class DialogsTests
             // Both counted, so the thread is free for the other mode.
             Assert.Equal(0, Module1.CoInitializeEx(0, 2u));
         });
-        OnThread(ApartmentState.MTA, () =>
+        // .NET has put this thread in the STA before any of its code runs.
+        OnThread(ApartmentState.STA, () =>
         {
-            Assert.Equal(0, Module1.CoInitializeEx(0, 2u));
             sbyte guard;
             Module1.InitComGuard((platform.com_init*)&guard);
             Assert.Equal(0, guard);

@@ -52,6 +52,8 @@ public unsafe class FilesTests : IDisposable
         Assert.Equal(1, Module1.CreateDirectory(sub, null));
         Assert.Equal(0, Module1.CreateDirectory(sub, null));
         Assert.Equal(0, Module1.CreateDirectory(missing, null));
+        Assert.Equal(1, Module1.CreateDirectory(Native.CString(folder + "/trail/"), null));
+        Assert.True(Directory.Exists(Path.Combine(folder, "trail")));
         File.WriteAllText(Path.Combine(folder, "a.lic"), "key");
         File.WriteAllText(Path.Combine(folder, "b.lic"), "key");
         sbyte* a = Native.CString(folder + "/a.lic");
@@ -63,6 +65,9 @@ public unsafe class FilesTests : IDisposable
         Assert.True(File.Exists(Path.Combine(folder, "sub", "c.lic")));
         Assert.Equal(1, Module1.DeleteFile(c));
         Assert.Equal(0, Module1.DeleteFile(c));
+        File.SetAttributes(Path.Combine(folder, "b.lic"), FileAttributes.ReadOnly);
+        Assert.Equal(0, Module1.DeleteFile(b));
+        Assert.True(File.Exists(Path.Combine(folder, "b.lic")));
 
         // FileExists asks the disk only for a path whose flag bit 1 is set.
         files.filepath* flagged = Filepath(folder + "/b.lic", 1);
