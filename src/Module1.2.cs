@@ -1166,18 +1166,16 @@ internal partial class Module1
         {
             return 0u;
         }
-        // Measures from the first element to the pointer at offset 20, which ReserveVector sets to
-        // the end of the whole allocation. Each filepath takes 60 bytes, so 300 bytes give 5. A
-        // vector with no storage reports 0.
-        return (uint)((*(byte**)((byte*)self + 20) - first) / 60);
+        // Measures from the first element to the pointer at offset 16, the end of the elements in
+        // use. Each filepath takes 60 bytes, so 300 bytes give 5. A vector with no storage reports 0.
+        return (uint)((*(byte**)((byte*)self + 16) - first) / 60);
     }
 
     internal static unsafe uint GetVectorCapacity(std.FileVector* self)
     {
-        // Measures from the first element to the pointer at offset 16, the same pointer that
-        // GetVectorEnd and the iterator bounds checks use. Right after ReserveVector it equals the
-        // first pointer, so this gives 0.
-        return (uint)((*(byte**)((byte*)self + 16) - *(byte**)((byte*)self + 12)) / 60);
+        // Measures from the first element to the pointer at offset 20, which ReserveVector sets to
+        // the end of the whole allocation, so right after ReserveVector it gives the room reserved.
+        return (uint)((*(byte**)((byte*)self + 20) - *(byte**)((byte*)self + 12)) / 60);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

@@ -16,13 +16,15 @@ using synchronization;
 internal partial class Module1
 {
     /// <summary>
-    /// The new buffer is sized from the length at offset 4 of _other, and self takes that length,
-    /// so self never shares storage with _other.
+    /// The new buffer is sized from the length at offset 4 of _other and takes a copy of its bytes;
+    /// self takes that length and frees its old buffer, so it never shares storage with _other.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
     internal unsafe static memory.raw_buffer* AssignBuffer(memory.raw_buffer* self, memory.raw_buffer* _other)
     {
         sbyte* buffer = (sbyte*)AllocateBytes((uint)(*(int*)((nint)_other + 4)));
+        memcpy((void*)buffer, *(void**)_other, (uint)(*(int*)((nint)_other + 4)));
+        delete(*(void**)self);
         *(sbyte**)self = buffer;
         *(int*)((nint)self + 4) = *(int*)((nint)_other + 4);
         return self;
@@ -167,8 +169,13 @@ internal partial class Module1
             OpenClipboard(0);
             EmptyClipboard();
             // Format 1 is CF_TEXT. Once the call succeeds the system owns the memory, so it must
-            // not be freed here.
+            // not be freed here; when it fails, as while another program holds the clipboard, the
+            // memory is still this module's and is freed.
             void* clipboardData = SetClipboardData(1u, memory);
+            if (clipboardData == null)
+            {
+                GlobalFree(memory);
+            }
             CloseClipboard();
         }
     }

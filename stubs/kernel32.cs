@@ -40,6 +40,12 @@ internal partial class Module1
         return count - 1;
     }
 
+    internal static unsafe void* GlobalFree(void* memory)
+    {
+        delete(memory);
+        return null;
+    }
+
     internal static unsafe int InterlockedExchangeAdd(int* addend, int value)
     {
         return System.Threading.Interlocked.Add(ref *addend, value) - value;

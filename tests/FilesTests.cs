@@ -194,6 +194,9 @@ public unsafe class FilesTests : IDisposable
         Assert.Throws<ArgumentException>(() => Module1.OffsetIterator(position, -4));
         Module1.FreeVectorStorage(vector);
         Assert.Equal(0u, Module1.GetVectorCount(vector));
+        Module1.ReserveVector(vector, 5u);
+        Assert.Equal((0u, 5u), (Module1.GetVectorCount(vector), Module1.GetVectorCapacity(vector)));
+        Module1.FreeVectorStorage(vector);
         Module1.DestroyLnNode((std.LnNode*)vector);
         Module1.delete(vector);
         Module1.delete(position);

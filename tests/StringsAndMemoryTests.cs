@@ -86,10 +86,11 @@ public unsafe class StringsAndMemoryTests
 
         int* source = stackalloc int[2];
         int* target = stackalloc int[2];
-        source[0] = (int)Module1.@new(5u);
+        source[0] = (int)Native.CString("data");
         source[1] = 5;
+        target[0] = (int)Native.CString("old");
         Module1.AssignBuffer((memory.raw_buffer*)target, (memory.raw_buffer*)source);
-        Assert.Equal(5, target[1]);
+        Assert.Equal((5, "data"), (target[1], new string((sbyte*)target[0])));
         Assert.NotEqual(source[0], target[0]);
         Module1.delete((void*)source[0]);
         Module1.delete((void*)target[0]);
