@@ -1,17 +1,5 @@
-using System;using System.Reflection;
-using System.ComponentModel; using System.Diagnostics; 
-using System.Security.AccessControl; using System.Security.Principal; 
-using System.Data; using System.Text; using System.Drawing; using System.Windows.Forms;
+using System;
 using System.Runtime.InteropServices;
-using Microsoft.VisualC;
-using memory;
-using std;
-using datetime;
-using files;
-using files.error;
-using platform;
-using strings;
-using synchronization;
 
 internal partial class Module1
 {
