@@ -181,7 +181,7 @@ internal partial class Module1
         return self;
     }
 
-    internal unsafe static std.HashMap.HashNode *BuildListIterator(std.HashMap *self, std.HashMap.HashNode *iterator)
+    internal unsafe static std.HashMap.HashNode *GetListEnd(std.HashMap *self, std.HashMap.HashNode *iterator)
     {
         InitListIterator(iterator, *(std.HashTreeNode._Node**)((nint)self + 20), self);
         return iterator;
@@ -252,7 +252,7 @@ internal partial class Module1
     /// <summary>
     /// Returns the allocator's maximum count, not the number of stored entries.
     /// </summary>
-    internal unsafe static uint GetListSize(std.HashMap *self)
+    internal unsafe static uint GetListMaxSize(std.HashMap *self)
     {
         uint size = GetMaxAllocCount((std.AllocatorHandle*)((nint)self + 16));
         return size;
@@ -1301,10 +1301,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Swaps rather than copies. Both strings and the flag word change places, so _other is left
-    /// holding self's old values.
+    /// Both strings and the flag word change places, so _other is left holding self's old values.
     /// </summary>
-    internal unsafe static void CopyFilePath(files.filepath *self, files.filepath *_other)
+    internal unsafe static void SwapFilePaths(files.filepath *self, files.filepath *_other)
     {
         SwapNativeStrings((std.NativeString*)self, (std.NativeString*)_other);
         SwapNativeStrings((std.NativeString*)((nint)self + 28), (std.NativeString*)((nint)_other + 28));
@@ -1315,7 +1314,7 @@ internal partial class Module1
     /// Deep assignment: both strings are assigned and the flags copied, and _other is left
     /// unchanged.
     /// </summary>
-    internal unsafe static files.filepath *CloneFilePath(files.filepath *self, files.filepath *_other)
+    internal unsafe static files.filepath *AssignFilePath(files.filepath *self, files.filepath *_other)
     {
         AssignNativeString((std.NativeString*)self, (std.NativeString*)_other);
         AssignNativeString((std.NativeString*)((nint)self + 28), (std.NativeString*)((nint)_other + 28));

@@ -16,12 +16,12 @@ internal partial class Module1
         return attributes != uint.MaxValue;
     }
 
-    internal static unsafe void ThrowCannotResolveFile(files.error.cannot_resolve_file* self)
+    internal static unsafe void ResetCannotResolveFileError(files.error.cannot_resolve_file* self)
     {
         ResetFilePathError((files.error.file_path*)self);
     }
 
-    internal static unsafe void ThrowDuplicateName(files.error.duplicate_name* self)
+    internal static unsafe void ResetDuplicateNameError(files.error.duplicate_name* self)
     {
         ResetFilePathError((files.error.file_path*)self);
     }
@@ -311,15 +311,15 @@ internal partial class Module1
         return *(long*)((byte*)self + 8);
     }
 
-    internal static unsafe std.HashMap.HashNode* AddCollectorEntry(files.files_collector* self, std.HashMap.HashNode* result)
+    internal static unsafe std.HashMap.HashNode* GetCollectorBegin(files.files_collector* self, std.HashMap.HashNode* result)
     {
-        EmplaceHashEntry((std.HashMap*)self, result);
+        GetListBegin((std.HashMap*)self, result);
         return result;
     }
 
-    internal static unsafe std.HashMap.HashNode* InsertCollectorEntry(files.files_collector* self, std.HashMap.HashNode* result)
+    internal static unsafe std.HashMap.HashNode* GetCollectorEnd(files.files_collector* self, std.HashMap.HashNode* result)
     {
-        BuildListIterator((std.HashMap*)self, result);
+        GetListEnd((std.HashMap*)self, result);
         return result;
     }
 
@@ -330,7 +330,7 @@ internal partial class Module1
         return GetTickCount();
     }
 
-    internal static unsafe void ThrowCannotOpenFile(files.error.cannot_open_file* self)
+    internal static unsafe void ResetCannotOpenFileError(files.error.cannot_open_file* self)
     {
         ResetFileError((files.error.FileError*)self);
     }
@@ -347,10 +347,10 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Exchanges rather than copies: the two objects trade their mode and size fields. Every Copy
-    /// method for the file kinds below starts with this base part.
+    /// The two objects trade their mode and size fields. Every swap of the file kinds below starts
+    /// with this base part.
     /// </summary>
-    internal static unsafe void CopyFileBase(files.File* self, files.File* _other)
+    internal static unsafe void SwapFileBase(files.File* self, files.File* _other)
     {
         SwapInt32((int*)((byte*)self + 8), (int*)((byte*)_other + 8));
         SwapInt64((long*)((byte*)self + 16), (long*)((byte*)_other + 16));
@@ -362,17 +362,17 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Swaps the three 28-byte strings at offsets 0, 28 and 56. CopyFileNameAndReturn below assigns
-    /// the same three instead.
+    /// Swaps the three 28-byte strings at offsets 0, 28 and 56. AssignFileName below assigns the
+    /// same three instead.
     /// </summary>
-    internal static unsafe void CopyFileName(files.file_name* self, files.file_name* _other)
+    internal static unsafe void SwapFileNames(files.file_name* self, files.file_name* _other)
     {
         SwapNativeStrings((std.NativeString*)self, (std.NativeString*)_other);
         SwapNativeStrings((std.NativeString*)((byte*)self + 28), (std.NativeString*)((byte*)_other + 28));
         SwapNativeStrings((std.NativeString*)((byte*)self + 56), (std.NativeString*)((byte*)_other + 56));
     }
 
-    internal static unsafe files.file_name* CopyFileNameAndReturn(files.file_name* self, files.file_name* _other)
+    internal static unsafe files.file_name* AssignFileName(files.file_name* self, files.file_name* _other)
     {
         AssignNativeString((std.NativeString*)self, (std.NativeString*)_other);
         AssignNativeString((std.NativeString*)((byte*)self + 28), (std.NativeString*)((byte*)_other + 28));
@@ -422,9 +422,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void CopyResourceFile(files.resource_file* self, files.resource_file* _Other)
+    internal static unsafe void SwapResourceFiles(files.resource_file* self, files.resource_file* _Other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_Other);
+        SwapFileBase((files.File*)self, (files.File*)_Other);
         SwapModuleHandles((HINSTANCE__**)((byte*)self + 24), (HINSTANCE__**)((byte*)_Other + 24));
         SwapNativeStrings((std.NativeString*)((byte*)self + 28), (std.NativeString*)((byte*)_Other + 28));
         SwapUInt32((uint*)((byte*)self + 56), (uint*)((byte*)_Other + 56));
@@ -438,16 +438,16 @@ internal partial class Module1
         return *(uint*)((byte*)self + 96);
     }
 
-    internal static unsafe void CopyHdFile(files.hd_file* self, files.hd_file* _other)
+    internal static unsafe void SwapHdFiles(files.hd_file* self, files.hd_file* _other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_other);
-        CopyFilePath((files.filepath*)((byte*)self + 24), (files.filepath*)((byte*)_other + 24));
+        SwapFileBase((files.File*)self, (files.File*)_other);
+        SwapFilePaths((files.filepath*)((byte*)self + 24), (files.filepath*)((byte*)_other + 24));
         SwapVoidPointers((void**)((byte*)self + 84), (void**)((byte*)_other + 84));
     }
 
-    internal static unsafe void CopyMemoryFile(files.memory_file* self, files.memory_file* _other)
+    internal static unsafe void SwapMemoryFiles(files.memory_file* self, files.memory_file* _other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_other);
+        SwapFileBase((files.File*)self, (files.File*)_other);
         SwapPagedMemoryVectorPointers((memory.paged_memory_vector**)((byte*)self + 24), (memory.paged_memory_vector**)((byte*)_other + 24));
     }
 
@@ -469,9 +469,9 @@ internal partial class Module1
         return GetVectorSize(*(memory.paged_memory_vector**)((byte*)self + 24));
     }
 
-    internal static unsafe void CopyMemRefFile(files.mem_ref_file* self, files.mem_ref_file* _Other)
+    internal static unsafe void SwapMemRefFiles(files.mem_ref_file* self, files.mem_ref_file* _Other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_Other);
+        SwapFileBase((files.File*)self, (files.File*)_Other);
         SwapBytePointers((byte**)((byte*)self + 24), (byte**)((byte*)_Other + 24));
         SwapUInt32((uint*)((byte*)self + 28), (uint*)((byte*)_Other + 28));
     }
@@ -482,9 +482,9 @@ internal partial class Module1
         return *(uint*)((byte*)self + 28);
     }
 
-    internal static unsafe void CopyConstMemRefFile(files.const_mem_ref_file* self, files.const_mem_ref_file* _Other)
+    internal static unsafe void SwapConstMemRefFiles(files.const_mem_ref_file* self, files.const_mem_ref_file* _Other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_Other);
+        SwapFileBase((files.File*)self, (files.File*)_Other);
         SwapBytePointerValues((byte**)((byte*)self + 24), (byte**)((byte*)_Other + 24));
         SwapUInt32((uint*)((byte*)self + 28), (uint*)((byte*)_Other + 28));
     }
@@ -494,9 +494,9 @@ internal partial class Module1
         return *(uint*)((byte*)self + 28);
     }
 
-    internal static unsafe void CopySubFile(files.sub_file* self, files.sub_file* _Other)
+    internal static unsafe void SwapSubFiles(files.sub_file* self, files.sub_file* _Other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_Other);
+        SwapFileBase((files.File*)self, (files.File*)_Other);
         SwapFileHandlePointers((files.File**)((byte*)self + 24), (files.File**)((byte*)_Other + 24));
         SwapInt64((long*)((byte*)self + 32), (long*)((byte*)_Other + 32));
         SwapInt64((long*)((byte*)self + 40), (long*)((byte*)_Other + 40));
@@ -519,9 +519,9 @@ internal partial class Module1
         return (*(int*)((byte*)self + 60) & 2) != 0;
     }
 
-    internal static unsafe void CopySharedFileAccess(files.shared_file_access* self, files.shared_file_access* _other)
+    internal static unsafe void SwapSharedFileAccess(files.shared_file_access* self, files.shared_file_access* _other)
     {
-        CopyFileBase((files.File*)self, (files.File*)_other);
+        SwapFileBase((files.File*)self, (files.File*)_other);
         SwapSharedFilePointers((files.shared_ifile**)((byte*)self + 24), (files.shared_ifile**)((byte*)_other + 24));
         SwapInt64((long*)((byte*)self + 32), (long*)((byte*)_other + 32));
         SwapInt64((long*)((byte*)self + 40), (long*)((byte*)_other + 40));
@@ -777,8 +777,8 @@ internal partial class Module1
     {
         std.HashMap.HashNode position;
         std.HashMap.HashNode end;
-        AddCollectorEntry(self, &position);
-        InsertCollectorEntry(self, &end);
+        GetCollectorBegin(self, &position);
+        GetCollectorEnd(self, &end);
         while (HashIteratorsDiffer((std.HashMap.HashIterator*)&position, (std.HashMap.HashIterator*)&end))
         {
             if (CompareNativeStrings((std.NativeString*)GetIteratorFilePath((std.HashMap.HashIterator*)&position), (std.NativeString*)_file_path) == 0)
@@ -974,7 +974,7 @@ internal partial class Module1
         return ReadSharedIfileFile(self);
     }
 
-    internal static unsafe std.HashMap.HashNode* EmplaceHashEntry(std.HashMap* self, std.HashMap.HashNode* result)
+    internal static unsafe std.HashMap.HashNode* GetListBegin(std.HashMap* self, std.HashMap.HashNode* result)
     {
         // The first node after the head becomes the begin position.
         std.HashTreeNode._Node* head = *(std.HashTreeNode._Node**)((byte*)self + 20);
@@ -1105,7 +1105,7 @@ internal partial class Module1
         return (sbyte**)((byte*)self + 12);
     }
 
-    internal static unsafe void CopyElementHandle(memory.ElementHandle* self, memory.ElementHandle* _other)
+    internal static unsafe void SwapElementHandles(memory.ElementHandle* self, memory.ElementHandle* _other)
     {
         // Exchanges the block pointers, so neither block's reference count changes.
         SwapMemoryBlockPointers((memory.MemoryBlock**)self, (memory.MemoryBlock**)_other);
@@ -1190,9 +1190,9 @@ internal partial class Module1
         {
             return false;
         }
-        // A request above GetVectorAllocatedCapacity goes to ThrowLengthError instead of
+        // A request above GetVectorMaxSize goes to ThrowLengthError instead of
         // allocating.
-        if (GetVectorAllocatedCapacity(self) < _Capacity)
+        if (GetVectorMaxSize(self) < _Capacity)
         {
             ThrowLengthError();
         }
@@ -1335,7 +1335,7 @@ internal partial class Module1
         delete((void*)_Ptr);
     }
 
-    internal static unsafe uint GetVectorAllocatedCapacity(std.FileVector* self)
+    internal static unsafe uint GetVectorMaxSize(std.FileVector* self)
     {
         return GetMaxAllocCount((std.AllocatorHandle*)((byte*)self + 8));
     }
@@ -1347,7 +1347,7 @@ internal partial class Module1
 
     internal static unsafe std.ChunkIteratorHandle* InitVectorIteratorAt(std.ChunkIteratorHandle* self, files.filepath* _Ptr, std._Container_base_aux* _Pvector)
     {
-        AdvanceBaseIterator((std.BaseIteratorHandle*)self);
+        ResetBaseIteratorHandle((std.BaseIteratorHandle*)self);
         // The position may run from the first element up to and including the end pointer at
         // offset 16, so an end iterator is accepted. A null vector is rejected.
         if (_Pvector == null

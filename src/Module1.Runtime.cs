@@ -401,7 +401,7 @@ internal partial class Module1 {
         ru = node;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe NativeSequence* AssignAy(NativeSequence* target, NativeSequence* source) {
+    internal static unsafe NativeSequence* AssignNativeSequence(NativeSequence* target, NativeSequence* source) {
         return target;
     }
     [System.Diagnostics.DebuggerStepThrough]
@@ -555,7 +555,7 @@ internal partial class Module1 {
             delete(_data_block);
         }
     }
-    internal static unsafe void ThrowRuntimeError(xml.error.xml_runtime_error* error) {
+    internal static unsafe void ResetXmlRuntimeError(xml.error.xml_runtime_error* error) {
         bvx((err.runtime_error*)error);
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -785,7 +785,7 @@ internal partial class Module1 {
         return data;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe FloatAllocator* AssignDz(FloatAllocator* target, FloatAllocator* source) {
+    internal static unsafe FloatAllocator* AssignFloatAllocator(FloatAllocator* target, FloatAllocator* source) {
         return target;
     }
     /// <summary>

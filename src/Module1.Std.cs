@@ -5,14 +5,14 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-    internal static unsafe std.BaseIteratorHandle* AdvanceBaseIterator(std.BaseIteratorHandle* self)
+    internal static unsafe std.BaseIteratorHandle* ResetBaseIteratorHandle(std.BaseIteratorHandle* self)
     {
         std.BaseIteratorHandle* ptr = self;
-        Module1.IncrementIteratorBase((std.IteratorBaseHandle*)ptr);
+        Module1.ResetIteratorBaseHandle((std.IteratorBaseHandle*)ptr);
         return ptr;
     }
 
-    internal static unsafe std.IteratorBaseHandle* IncrementIteratorBase(std.IteratorBaseHandle* self)
+    internal static unsafe std.IteratorBaseHandle* ResetIteratorBaseHandle(std.IteratorBaseHandle* self)
     {
         std.IteratorBaseHandle* ptr = self;
         Module1.InitIteratorBase((std._Iterator_base_aux*)ptr);
@@ -181,18 +181,18 @@ internal partial class Module1
         *_Right = num;
     }
 
-    internal static unsafe std.HashTreeBase* ReturnIteratorUnchanged(std.HashTreeBase* self, std.AllocatorHandle* _Al) => self;
+    internal static unsafe std.HashTreeBase* InitHashTreeBase(std.HashTreeBase* self, std.AllocatorHandle* _Al) => self;
 
-    internal static unsafe std.AuxAllocator* ReturnContainerUnchanged(std.AuxAllocator* self, std.AllocatorHandle* _Al) => self;
+    internal static unsafe std.AuxAllocator* InitAuxAllocator(std.AuxAllocator* self, std.AllocatorHandle* _Al) => self;
 
-    internal static unsafe files.filepath* ResolveFilepathPosition(std.FileVector* self, files.filepath* _First, files.filepath* _Last, files.filepath* _Ptr)
+    internal static unsafe files.filepath* CopyFilepathsIntoVector(std.FileVector* self, files.filepath* _First, files.filepath* _Last, files.filepath* _Ptr)
     {
         // The allocator sits at offset 8 of the vector.
         std.AllocatorHandle* Al = (std.AllocatorHandle*)((IntPtr)self + 8);
         return Module1.CopyFilepathsUninitialized(_First, _Last, _Ptr, Al);
     }
 
-    internal static unsafe std.HashTreeAllocator* ReturnRangeUnchanged(std.HashTreeAllocator* self, std.AllocatorHandle* _Al) => self;
+    internal static unsafe std.HashTreeAllocator* InitHashTreeAllocator(std.HashTreeAllocator* self, std.AllocatorHandle* _Al) => self;
 
     internal static unsafe void DestroyNode(std.HashTreeNode._Node* _Ptr) => Module1.DestroyNodeWithFlags(_Ptr, 0U);
 
@@ -252,7 +252,7 @@ internal partial class Module1
     {
         while (_First != _Last)
         {
-            Module1.CloneFilePath(_First, _Val);
+            Module1.AssignFilePath(_First, _Val);
             _First = (files.filepath*)((IntPtr)_First + 60);
         }
     }
@@ -319,7 +319,7 @@ internal partial class Module1
         {
             _Last = (files.filepath*)((IntPtr)_Last - 60);
             _Dest = (files.filepath*)((IntPtr)_Dest - 60);
-            Module1.CloneFilePath(_Dest, _Last);
+            Module1.AssignFilePath(_Dest, _Last);
         }
         return _Dest;
     }
@@ -399,10 +399,10 @@ internal partial class Module1
     internal static unsafe void AddAttributeRef(xml.tag_attribute_ref_list* self, xml.tag_attribute_ref* _attribute) => Module1.InsertTagAttributeRef((Container.NodeContainer*)self, _attribute);
 
     /// <summary>
-    /// Exchanges rather than copies. The attribute list, name, flags word and text pointer move
-    /// between self and _other, so _other ends up with self's former contents.
+    /// The attribute list, name, flags word and text pointer move between self and _other, so
+    /// _other ends up with self's former contents.
     /// </summary>
-    internal static unsafe void CopyTagData(xml.tag_data_ref* self, xml.tag_data_ref* _other)
+    internal static unsafe void SwapTagData(xml.tag_data_ref* self, xml.tag_data_ref* _other)
     {
         Module1.SwapAttributeRefLists((xml.tag_attribute_ref_list*)((IntPtr)self + 4), (xml.tag_attribute_ref_list*)((IntPtr)_other + 4));
         Module1.SwapStringRefs((strings.StringRef*)((IntPtr)self + 36), (strings.StringRef*)((IntPtr)_other + 36));
@@ -866,11 +866,11 @@ internal partial class Module1
 
     internal static unsafe std.FloatVectorBase* InitFloatVectorBase(std.FloatVectorBase* self, std.FloatAllocator* _Al)
     {
-        Module1.AssignDz((std.FloatAllocator*)self, _Al);
+        Module1.AssignFloatAllocator((std.FloatAllocator*)self, _Al);
         return self;
     }
 
-    internal static unsafe std.FloatAllocator* ReturnAllocatorUnchanged(std.FloatAllocator* self) => self;
+    internal static unsafe std.FloatAllocator* InitFloatAllocator(std.FloatAllocator* self) => self;
 
     [SpecialName]
     internal static unsafe std.SequenceRef* AssignSequenceRef(std.SequenceRef* self, std.SequenceRef* _other) => self;
@@ -1211,7 +1211,7 @@ namespace std
     internal struct NativeSequence
     {
         [SpecialName]
-        public static unsafe void CopyNativeSequence(std.NativeSequence* this_1, std.NativeSequence* _other) => Module1.AssignAy(this_1, _other);
+        public static unsafe void CopyNativeSequence(std.NativeSequence* this_1, std.NativeSequence* _other) => Module1.AssignNativeSequence(this_1, _other);
     }
 }
 

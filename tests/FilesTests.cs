@@ -36,8 +36,8 @@ public unsafe class FilesTests : IDisposable
     {
         var paths = new List<string>();
         std.HashMap.HashNode position, end;
-        Module1.AddCollectorEntry(collector, &position);
-        for (Module1.InsertCollectorEntry(collector, &end); Module1.HashIteratorsDiffer((std.HashMap.HashIterator*)&position, (std.HashMap.HashIterator*)&end); Module1.AdvanceHashIterator((std.HashMap.HashIterator*)&position))
+        Module1.GetCollectorBegin(collector, &position);
+        for (Module1.GetCollectorEnd(collector, &end); Module1.HashIteratorsDiffer((std.HashMap.HashIterator*)&position, (std.HashMap.HashIterator*)&end); Module1.AdvanceHashIterator((std.HashMap.HashIterator*)&position))
         {
             paths.Add(Native.Text((std.NativeString*)Module1.GetIteratorFilePath((std.HashMap.HashIterator*)&position)).Substring(folder.Length + 1));
         }
@@ -91,11 +91,11 @@ public unsafe class FilesTests : IDisposable
         Assert.True(Module1.IsFilePathFolder(path));
         Assert.False(Module1.IsFilePathFile(path));
         Assert.True(Module1.IsFilePathReadOnly(other));
-        Module1.CopyFilePath(path, other);
+        Module1.SwapFilePaths(path, other);
         Assert.Equal("x.txt", Native.Text(Module1.GetFilePathName(path)));
         Assert.Equal("keys/old/report.lic", Native.Text(Module1.GetFilepathString(other)));
         Assert.True(Module1.IsFilePathFolder(other));
-        Module1.CloneFilePath(path, other);
+        Module1.AssignFilePath(path, other);
         Assert.Equal("keys/old/report.lic", Native.Text(Module1.GetFilepathString(path)));
         Assert.NotEqual((IntPtr)Module1.GetCString((std.NativeString*)path), (IntPtr)Module1.GetCString((std.NativeString*)other));
         Assert.Equal("report.lic", Native.Text(Module1.GetFilePathName(other)));
