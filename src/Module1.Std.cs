@@ -7,16 +7,14 @@ internal partial class Module1
 {
     internal static unsafe std.BaseIteratorHandle* ResetBaseIteratorHandle(std.BaseIteratorHandle* self)
     {
-        std.BaseIteratorHandle* ptr = self;
-        Module1.ResetIteratorBaseHandle((std.IteratorBaseHandle*)ptr);
-        return ptr;
+        Module1.ResetIteratorBaseHandle((std.IteratorBaseHandle*)self);
+        return self;
     }
 
     internal static unsafe std.IteratorBaseHandle* ResetIteratorBaseHandle(std.IteratorBaseHandle* self)
     {
-        std.IteratorBaseHandle* ptr = self;
-        Module1.InitIteratorBase((std._Iterator_base_aux*)ptr);
-        return ptr;
+        Module1.InitIteratorBase((std._Iterator_base_aux*)self);
+        return self;
     }
 
     internal static unsafe std._Aux_cont* AllocateAuxContainer(std.AuxAllocator* self, uint _Count) => Module1.AllocateAuxStorage(_Count, 0);
@@ -51,114 +49,111 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int CompareNativeStrings(std.NativeString* _LeftString, std.NativeString* _RightString)
     {
-        int num1 = (int)Module1.GetLength(_LeftString) - (int)Module1.GetLength(_RightString);
-        int num2;
-        if (num1 != 0)
+        int lengthDifference = (int)Module1.GetLength(_LeftString) - (int)Module1.GetLength(_RightString);
+        int result;
+        if (lengthDifference != 0)
         {
-            num2 = num1;
+            result = lengthDifference;
         }
         else if (Module1.GetLength(_LeftString) == 0U)
         {
-            num2 = 0;
+            result = 0;
         }
         else
         {
-            sbyte* _Buf1 = Module1.GetCString(_LeftString);
-            sbyte* _Buf2 = Module1.GetCString(_RightString);
-            uint num3 = Module1.GetLength(_LeftString);
-            num2 = Module1.CompareMemory(_Buf1, _Buf2, num3);
+            result = Module1.CompareMemory(Module1.GetCString(_LeftString), Module1.GetCString(_RightString), Module1.GetLength(_LeftString));
         }
-        return num2;
+        return result;
     }
 
     internal static unsafe void SwapInt32(int* _Left, int* _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        int num = *_Left;
+        int temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapInt64(long* _Left, long* _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        long num = *_Left;
+        long temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapModuleHandles(HINSTANCE__** _Left, HINSTANCE__** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        HINSTANCE__* num = *_Left;
+        HINSTANCE__* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapUInt32(uint* _Left, uint* _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        uint num = (uint)*_Left;
+        uint temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapVoidPointers(void** _Left, void** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        void* num = *_Left;
+        void* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapPagedMemoryVectorPointers(memory.paged_memory_vector** _Left, memory.paged_memory_vector** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        memory.paged_memory_vector* num = *_Left;
+        memory.paged_memory_vector* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapBytePointers(byte** _Left, byte** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        byte* num = *_Left;
+        byte* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapBytePointerValues(byte** _Left, byte** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        byte* num = *_Left;
+        byte* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapFileHandlePointers(files.File** _Left, files.File** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        files.File* num = *_Left;
+        files.File* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe void SwapSharedFilePointers(files.shared_ifile** _Left, files.shared_ifile** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        files.shared_ifile* num = *_Left;
+        files.shared_ifile* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     /// <summary>
@@ -174,11 +169,11 @@ internal partial class Module1
 
     internal static unsafe void SwapMemoryBlockPointers(memory.MemoryBlock** _Left, memory.MemoryBlock** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        memory.MemoryBlock* num = *_Left;
+        memory.MemoryBlock* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     internal static unsafe std.HashTreeBase* InitHashTreeBase(std.HashTreeBase* self, std.AllocatorHandle* _Al) => self;
@@ -188,8 +183,7 @@ internal partial class Module1
     internal static unsafe files.filepath* CopyFilepathsIntoVector(std.FileVector* self, files.filepath* _First, files.filepath* _Last, files.filepath* _Ptr)
     {
         // The allocator sits at offset 8 of the vector.
-        std.AllocatorHandle* Al = (std.AllocatorHandle*)((IntPtr)self + 8);
-        return Module1.CopyFilepathsUninitialized(_First, _Last, _Ptr, Al);
+        return Module1.CopyFilepathsUninitialized(_First, _Last, _Ptr, (std.AllocatorHandle*)((IntPtr)self + 8));
     }
 
     internal static unsafe std.HashTreeAllocator* InitHashTreeAllocator(std.HashTreeAllocator* self, std.AllocatorHandle* _Al) => self;
@@ -197,13 +191,13 @@ internal partial class Module1
     internal static unsafe void DestroyNode(std.HashTreeNode._Node* _Ptr) => Module1.DestroyNodeWithFlags(_Ptr, 0U);
 
     /// <summary>
-    /// Bit 1 of __flags also frees the node after its value is released. DestroyNode passes 0,
+    /// Bit 0 of __flags also frees the node after its value is released. DestroyNode passes 0,
     /// leaving the storage with the caller.
     /// </summary>
     internal static unsafe void* DestroyNodeWithFlags(std.HashTreeNode._Node* self, uint __flags)
     {
         Module1.DestroyNodeValue(self);
-        if (((int)__flags & 1) != 0)
+        if ((__flags & 1U) != 0U)
             Module1.delete((void*)self);
         return (void*)self;
     }
@@ -218,9 +212,7 @@ internal partial class Module1
 
     internal static unsafe std._Nonscalar_ptr_iterator_tag GetNonscalarIteratorTag(files.filepath** __unnamed000, files.filepath** __unnamed001)
     {
-        std._Nonscalar_ptr_iterator_tag nonscalarPtrIteratorTag1;
-        std._Nonscalar_ptr_iterator_tag nonscalarPtrIteratorTag2 = nonscalarPtrIteratorTag1;
-        return nonscalarPtrIteratorTag2;
+        return new std._Nonscalar_ptr_iterator_tag();
     }
 
     /// <summary>
@@ -241,8 +233,7 @@ internal partial class Module1
 
     internal static unsafe files.filepath* UnwrapIterator(files.filepath** _It)
     {
-        std._Unchanged_checked_iterator_base_type_tag baseTypeTagUnchanged;
-        return Module1.UnwrapUncheckedIterator(_It, baseTypeTagUnchanged);
+        return Module1.UnwrapUncheckedIterator(_It, new std._Unchanged_checked_iterator_base_type_tag());
     }
 
     /// <summary>
@@ -261,9 +252,7 @@ internal partial class Module1
 
     internal static unsafe std._Undefined_move_tag GetUndefinedMoveTag(files.filepath** __unnamed000)
     {
-        std._Undefined_move_tag undefinedMoveTag1;
-        std._Undefined_move_tag undefinedMoveTag2 = undefinedMoveTag1;
-        return undefinedMoveTag2;
+        return new std._Undefined_move_tag();
     }
 
     internal static unsafe void DestroyFilepath(std.AllocatorHandle* self, files.filepath* _Ptr) => Module1.DestroyFilepathAt(_Ptr);
@@ -276,28 +265,26 @@ internal partial class Module1
       std._Undefined_move_tag __unnamed004,
       std._Range_checked_iterator_tag __unnamed005)
     {
-        files.filepath* filepathPtr2 = Module1.CopyFilepathsUninitialized(_First, _Last, _Dest, _Al);
-        return filepathPtr2;
+        return Module1.CopyFilepathsUninitialized(_First, _Last, _Dest, _Al);
     }
 
     internal static unsafe files.filepath* UnwrapUncheckedIterator(
       files.filepath** _It,
       std._Unchanged_checked_iterator_base_type_tag __unnamed001)
     {
-        files.filepath* filepathPtr2 = (files.filepath*) * (uint*)_It;
-        return filepathPtr2;
+        return *_It;
     }
 
     internal static unsafe void DestroyFilepathAt(files.filepath* _Ptr) => Module1.DestroyFilepathWithFlags(_Ptr, 0U);
 
     /// <summary>
-    /// Bit 1 of __flags also frees the storage. DestroyFilepathAt passes 0, so only the value is
+    /// Bit 0 of __flags also frees the storage. DestroyFilepathAt passes 0, so only the value is
     /// released.
     /// </summary>
     internal static unsafe void* DestroyFilepathWithFlags(files.filepath* self, uint __flags)
     {
         Module1.ReleaseFilepath(self);
-        if (((int)__flags & 1) != 0)
+        if ((__flags & 1U) != 0U)
             Module1.delete((void*)self);
         return (void*)self;
     }
@@ -333,7 +320,7 @@ internal partial class Module1
       chunks.raw_chunk_iterator* _other)
     {
         *(uint*)self = *(uint*)_other;
-        *(uint*)((IntPtr)self + 4) = (uint) * (int*)((IntPtr)_other + 4);
+        *(uint*)((IntPtr)self + 4) = *(uint*)((IntPtr)_other + 4);
         return self;
     }
 
@@ -343,14 +330,13 @@ internal partial class Module1
       chunks.raw_chunk_iterator_64* _other)
     {
         *(uint*)self = *(uint*)_other;
-        *(uint*)((IntPtr)self + 4) = (uint) * (int*)((IntPtr)_other + 4);
+        *(uint*)((IntPtr)self + 4) = *(uint*)((IntPtr)_other + 4);
         return self;
     }
 
     internal static unsafe sbyte* GetExceptionMessage(err.exception* self)
     {
-        sbyte* numPtr = Module1.GetCString((std.NativeString*)((IntPtr)self + 4));
-        return numPtr;
+        return Module1.GetCString((std.NativeString*)((IntPtr)self + 4));
     }
 
     /// <summary>
@@ -371,19 +357,19 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int CompareStringsIgnoreCase(sbyte* _LeftString, sbyte* _RightString, uint _size)
     {
-        sbyte* numPtr1 = _LeftString;
-        sbyte* numPtr2 = _RightString;
-        for (sbyte* numPtr3 = (sbyte*)((IntPtr)_LeftString + (int)_size); numPtr1 != numPtr3; ++numPtr2)
+        sbyte* left = _LeftString;
+        sbyte* right = _RightString;
+        for (sbyte* end = _LeftString + _size; left != end; ++right)
         {
-            sbyte num1 = *numPtr1 < (sbyte)97 || *numPtr1 > (sbyte)122 ? *numPtr1 : (sbyte)(int)(*numPtr1 - 32);
-            sbyte num2 = *numPtr2 < (sbyte)97 || *numPtr2 > (sbyte)122 ? *numPtr2 : (sbyte)(int)(*numPtr2 - 32);
-            if (num1 < num2)
+            sbyte leftChar = *left < 'a' || *left > 'z' ? *left : (sbyte)(*left - 32);
+            sbyte rightChar = *right < 'a' || *right > 'z' ? *right : (sbyte)(*right - 32);
+            if (leftChar < rightChar)
                 return -1;
-            if (num1 > num2)
+            if (leftChar > rightChar)
                 return 1;
-            if (num1 == (sbyte)0)
+            if (leftChar == 0)
                 return 0;
-            ++numPtr1;
+            ++left;
         }
         return 0;
     }
@@ -412,8 +398,7 @@ internal partial class Module1
 
     internal static unsafe int CompareTagName(xml.tag_data_ref* self, strings.StringRef* _name)
     {
-        int num = Module1.CompareStringRefs((strings.StringRef*)((IntPtr)self + 36), _name);
-        return num;
+        return Module1.CompareStringRefs((strings.StringRef*)((IntPtr)self + 36), _name);
     }
 
     /// <summary>
@@ -433,8 +418,7 @@ internal partial class Module1
 
     internal static unsafe sbyte* GetTagText(xml.tag_data_ref* self)
     {
-        sbyte* numPtr = (sbyte*)*(uint*)((IntPtr)self + 48);
-        return numPtr;
+        return *(sbyte**)((IntPtr)self + 48);
     }
 
     internal static unsafe sbyte* ScanToTagStart(xml.xml_iterator* __unnamed000, sbyte* _cur_pos, sbyte* _end_pos)
@@ -450,15 +434,14 @@ internal partial class Module1
     /// </summary>
     internal static unsafe sbyte* ScanToTagEnd(xml.xml_iterator* __unnamed000, sbyte* _cur_pos, sbyte* _end_pos)
     {
-        byte num = 1;
-        uint flag = 0;
-        while ((*_cur_pos != '>' || ((int)flag == (int)num)) && _cur_pos != _end_pos)
+        bool inQuotes = false;
+        while ((*_cur_pos != '>' || inQuotes) && _cur_pos != _end_pos)
         {
             // The pointer moves before the quote test, so the starting character is never counted
             // as a quote.
             ++_cur_pos;
             if (*_cur_pos == '"')
-                flag = (uint)((int)flag == 0 ? 1 : 0);
+                inQuotes = !inQuotes;
         }
         if (_cur_pos != _end_pos)
             ++_cur_pos;
@@ -467,8 +450,7 @@ internal partial class Module1
 
     internal static unsafe int CompareIteratorTagName(xml.xml_iterator* self, strings.StringRef* _name)
     {
-        int num = Module1.CompareTagName((xml.tag_data_ref*)((IntPtr)self + 20), _name);
-        return num;
+        return Module1.CompareTagName((xml.tag_data_ref*)((IntPtr)self + 20), _name);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -550,23 +532,8 @@ internal partial class Module1
     internal static unsafe strings.StringRef* AssignStringRef(strings.StringRef* self, strings.StringRef* _other)
     {
         *(uint*)self = *(uint*)_other;
-        *(uint*)((IntPtr)self + 4) = (uint) * (int*)((IntPtr)_other + 4);
+        *(uint*)((IntPtr)self + 4) = *(uint*)((IntPtr)_other + 4);
         return self;
-    }
-
-    /// <summary>
-    /// The layout is a 32-bit data pointer at offset 0 with the length at offset 4.
-    /// </summary>
-    internal static unsafe sbyte* GetStringData2(strings.StringRef* self)
-    {
-        sbyte* numPtr = (sbyte*)*(uint*)self;
-        return numPtr;
-    }
-
-    internal static unsafe uint GetStringLength2(strings.StringRef* self)
-    {
-        uint num = (uint)*(int*)((IntPtr)self + 4);
-        return num;
     }
 
     /// <summary>
@@ -575,20 +542,17 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int CompareStringRefs(strings.StringRef* self, strings.StringRef* _other)
     {
-        int num1 = (int)Module1.GetStringLength2(self) - (int)Module1.GetStringLength2(_other);
-        int num2;
-        if (num1 != 0)
+        int lengthDifference = (int)Module1.GetStringLength(self) - (int)Module1.GetStringLength(_other);
+        int result;
+        if (lengthDifference != 0)
         {
-            num2 = num1;
+            result = lengthDifference;
         }
         else
         {
-            sbyte* _Buf1 = Module1.GetStringData2(self);
-            sbyte* _Buf2 = Module1.GetStringData2(_other);
-            uint num3 = Module1.GetStringLength2(self);
-            num2 = Module1.CompareMemory(_Buf1, _Buf2, num3);
+            result = Module1.CompareMemory(Module1.GetStringData(self), Module1.GetStringData(_other), Module1.GetStringLength(self));
         }
-        return num2;
+        return result;
     }
 
     /// <summary>
@@ -646,11 +610,11 @@ internal partial class Module1
 
     internal static unsafe void SwapStringPointers(sbyte** _Left, sbyte** _Right)
     {
-        if ((IntPtr)_Left == (IntPtr)_Right)
+        if (_Left == _Right)
             return;
-        sbyte* num = *_Left;
+        sbyte* temp = *_Left;
         *_Left = *_Right;
-        *_Right = num;
+        *_Right = temp;
     }
 
     /// <summary>
@@ -777,20 +741,19 @@ internal partial class Module1
 
     internal static unsafe std.FloatVector* AppendFloatValues(std.FloatVector* self, uint _Count, float _Ch)
     {
-        std.FloatVector* dtPtr = self;
         // Appends that would reach FloatVectorNpos are rejected through ThrowLengthError. Testing the
         // remaining room first avoids overflow when adding _Count to the length.
-        if ((uint)(Module1.FloatVectorNpos - *(int*)((IntPtr)dtPtr + 20)) <= _Count)
+        if (Module1.FloatVectorNpos - *(uint*)((IntPtr)self + 20) <= _Count)
             Module1.ThrowLengthError();
         if (0U < _Count)
         {
-            uint _Newsize = (uint) * (int*)((IntPtr)dtPtr + 20) + _Count;
-            if (Module1.ResizeFloatVector(dtPtr, _Newsize, false))
+            uint _Newsize = *(uint*)((IntPtr)self + 20) + _Count;
+            if (Module1.ResizeFloatVector(self, _Newsize, false))
             {
                 // New values are written from the old length onward. The length is raised only
                 // after they are filled.
-                Module1.FillFloatValues(dtPtr, (uint) * (int*)((IntPtr)dtPtr + 20), _Count, _Ch);
-                Module1.SetFloatVectorLength(dtPtr, _Newsize);
+                Module1.FillFloatValues(self, *(uint*)((IntPtr)self + 20), _Count, _Ch);
+                Module1.SetFloatVectorLength(self, _Newsize);
             }
         }
         return self;
@@ -800,31 +763,29 @@ internal partial class Module1
     {
         // Offsets up to and including the current length are accepted, so the position just past
         // the last float can be formed.
-        if (_Off > (uint) * (int*)((IntPtr)self + 20))
+        if (_Off > *(uint*)((IntPtr)self + 20))
             Module1._invalid_parameter_noinfo();
         return (float*)((IntPtr)Module1.GetFloatVectorData(self) + (int)_Off * 4);
     }
 
     internal static unsafe uint GetFloatVectorSize(std.FloatVector* self)
     {
-        uint num = (uint)*(int*)((IntPtr)self + 20);
-        return num;
+        return *(uint*)((IntPtr)self + 20);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ResizeFloatVector(std.FloatVector* self, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Trim)
     {
-        std.FloatVector* dtPtr = self;
         // Sizes above the allocator limit are rejected through ThrowLengthError before any buffer
         // changes.
-        if (Module1.GetMaxFloatVectorCapacity(dtPtr) < _Newsize)
+        if (Module1.GetMaxFloatVectorCapacity(self) < _Newsize)
             Module1.ThrowLengthError();
-        if ((uint)*(int*)((IntPtr)dtPtr + 24) < _Newsize)
-            Module1.GrowFloatVector(dtPtr, _Newsize, (uint)*(int*)((IntPtr)dtPtr + 20));
+        if (*(uint*)((IntPtr)self + 24) < _Newsize)
+            Module1.GrowFloatVector(self, _Newsize, *(uint*)((IntPtr)self + 20));
         else if (_Trim && _Newsize < 4U)
-            Module1.ReallocateFloatVector(dtPtr, true, _Newsize < (uint)*(int*)((IntPtr)dtPtr + 20) ? _Newsize : (uint)*(int*)((IntPtr)dtPtr + 20));
+            Module1.ReallocateFloatVector(self, true, _Newsize < *(uint*)((IntPtr)self + 20) ? _Newsize : *(uint*)((IntPtr)self + 20));
         else if (_Newsize == 0U)
-            Module1.SetFloatVectorLength(dtPtr, 0U);
+            Module1.SetFloatVectorLength(self, 0U);
         // True means there are elements to write. A zero size returns false so callers skip
         // filling.
         return 0U < _Newsize;
@@ -837,16 +798,16 @@ internal partial class Module1
     {
         // Capacity 4 or more means the floats live on the heap. Below that, they sit inline
         // starting at offset 4. Only a built heap buffer is copied back and released.
-        if (_Built && 4U <= (uint)*(int*)((IntPtr)self + 24))
+        if (_Built && 4U <= *(uint*)((IntPtr)self + 24))
         {
             // The heap pointer occupies the same four bytes that become the inline buffer, so it
             // is saved before the copy overwrites them.
-            float* ptr1 = (float*)*(int*)((IntPtr)self + 4);
+            float* heapBuffer = *(float**)((IntPtr)self + 4);
             if (0U < _Newsize)
-                Module1.CopyFloatsChecked((float*)((IntPtr)self + 4), 4U, ptr1, _Newsize);
+                Module1.CopyFloatsChecked((float*)((IntPtr)self + 4), 4U, heapBuffer, _Newsize);
             // The count passed is capacity plus one, matching the slot GetMaxFloatVectorCapacity
             // holds back. DeallocateFloats ignores it.
-            Module1.DeallocateFloats((std.FloatAllocator*)self, ptr1, (uint)*(int*)((IntPtr)self + 24) + 1U);
+            Module1.DeallocateFloats((std.FloatAllocator*)self, heapBuffer, *(uint*)((IntPtr)self + 24) + 1U);
         }
         *(uint*)((IntPtr)self + 24) = 3U;
         Module1.SetFloatVectorLength(self, _Newsize);
@@ -854,14 +815,14 @@ internal partial class Module1
 
     internal static unsafe float* GetFloatVectorData(std.FloatVector* self)
     {
-        nint num;
+        float* data;
         // Same threshold as ReallocateFloatVector. With capacity 4 or more, offset 4 holds a heap
         // pointer; otherwise the floats themselves start there.
-        if (4U <= (uint)*(int*)((IntPtr)self + 24))
-            num = (nint)(*(int*)((IntPtr)self + 4));
+        if (4U <= *(uint*)((IntPtr)self + 24))
+            data = *(float**)((IntPtr)self + 4);
         else
-            num = (nint)self + 4;
-        return (float*)num;
+            data = (float*)((IntPtr)self + 4);
+        return data;
     }
 
     internal static unsafe std.FloatVectorBase* InitFloatVectorBase(std.FloatVectorBase* self, std.FloatAllocator* _Al)
@@ -880,15 +841,15 @@ internal partial class Module1
 
     internal static unsafe uint GetMaxFloatVectorCapacity(std.FloatVector* self)
     {
-        uint num1 = Module1.GetMaxFloatAllocationSize((std.FloatAllocator*)self);
-        int num2;
+        uint limit = Module1.GetMaxFloatAllocationSize((std.FloatAllocator*)self);
+        uint capacity;
         // One slot is held back from the allocator limit, so the largest capacity is 1073741822. A
         // limit of 0 or 1 still yields 1.
-        if (num1 <= 1U)
-            num2 = 1;
+        if (limit <= 1U)
+            capacity = 1U;
         else
-            num2 = (int)num1 - 1;
-        return (uint)num2;
+            capacity = limit - 1U;
+        return capacity;
     }
 
     internal static unsafe void DeallocateFloats(std.FloatAllocator* self, float* _Ptr, uint __unnamed001) => Module1.delete((void*)_Ptr);
@@ -897,44 +858,40 @@ internal partial class Module1
 
     internal static unsafe float* AllocateFloats(std.FloatAllocator* self, uint _Count)
     {
-        float* ptr = Module1.AllocateFloatBuffer(_Count, 0);
-        return ptr;
+        return Module1.AllocateFloatBuffer(_Count, 0);
     }
 
     internal static unsafe uint GetMaxFloatAllocationSize(std.FloatAllocator* __unnamed000)
     {
         // 1073741823 floats of 4 bytes each is 4294967292 bytes, the largest count whose byte size
         // fits in 32 bits.
-        uint num1 = 1073741823U;
-        uint num2;
-        if (0U < num1)
-            num2 = num1;
+        uint maxCount = 1073741823U;
+        uint count;
+        if (0U < maxCount)
+            count = maxCount;
         else
-            num2 = 1U;
-        return num2;
+            count = 1U;
+        return count;
     }
 
     internal static sbyte ToUpperAscii(sbyte _element)
     {
-        int num;
-        if (_element >= (sbyte)97 && _element <= (sbyte)122)
-            num = _element - 32;
+        int upper;
+        if (_element >= 'a' && _element <= 'z')
+            upper = _element - 32;
         else
-            num = (int)_element;
-        return (sbyte)num;
+            upper = _element;
+        return (sbyte)upper;
     }
 
     internal static unsafe float* CopyFloatsChecked(float* _First1, uint _Size, float* _First2, uint _Count)
     {
-        std._Secure_char_traits_tag tag = Module1.GetSecureCharTraitsTag();
-        return Module1.CopyFloatsSecure(_First1, _Size, _First2, _Count, tag);
+        return Module1.CopyFloatsSecure(_First1, _Size, _First2, _Count, Module1.GetSecureCharTraitsTag());
     }
 
     internal static std._Secure_char_traits_tag GetSecureCharTraitsTag()
     {
-        std._Secure_char_traits_tag charTraitsTag;
-        std._Secure_char_traits_tag charTraitsTag1 = charTraitsTag;
-        return charTraitsTag1;
+        return new std._Secure_char_traits_tag();
     }
 
     internal static unsafe float* CopyFloatsSecure(
@@ -944,8 +901,7 @@ internal partial class Module1
       uint _Count,
       std._Secure_char_traits_tag __unnamed004)
     {
-        float* ptr = Module1.CopyFloatRange(_First1, _Size, _First2, _Count);
-        return ptr;
+        return Module1.CopyFloatRange(_First1, _Size, _First2, _Count);
     }
 
     internal static unsafe float* CopyFloatRange(float* _First1, uint _Dest_size, float* _First2, uint _Count)
@@ -1026,12 +982,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe sbyte* GetCString(std.NativeString* self)
     {
-        if (16U <= (uint)*(int*)((IntPtr)self + 24))
-            return (sbyte*)*(int*)((IntPtr)self + 4);
+        if (16U <= *(uint*)((IntPtr)self + 24))
+            return *(sbyte**)((IntPtr)self + 4);
         return (sbyte*)((IntPtr)self + 4);
     }
 
-    internal static unsafe uint GetLength(std.NativeString* self) => (uint)*(int*)((IntPtr)self + 20);
+    internal static unsafe uint GetLength(std.NativeString* self) => *(uint*)((IntPtr)self + 20);
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsEmpty(std.NativeString* self) => Module1.GetLength(self) == 0U;
@@ -1070,7 +1026,7 @@ internal partial class Module1
     internal static unsafe std.NativeString* AppendChars(std.NativeString* self, sbyte* _Ptr, uint _Count)
     {
         uint length = Module1.GetLength(self);
-        if ((uint)*(int*)((IntPtr)self + 24) < length + _Count)
+        if (*(uint*)((IntPtr)self + 24) < length + _Count)
         {
             uint capacity = length + _Count | 15U;
             sbyte* buffer = (sbyte*)Module1.@new(capacity + 1U);
@@ -1111,8 +1067,8 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void FreeNativeString(std.NativeString* self)
     {
-        if (16U <= (uint)*(int*)((IntPtr)self + 24))
-            Module1.delete((void*)*(int*)((IntPtr)self + 4));
+        if (16U <= *(uint*)((IntPtr)self + 24))
+            Module1.delete(*(void**)((IntPtr)self + 4));
         *(uint*)((IntPtr)self + 24) = 15U;
         Module1.SetNativeStringLength(self, 0U);
     }
@@ -1232,11 +1188,8 @@ namespace msclr.interop
         /// </summary>
         private void ReleaseResources()
         {
-            object value = (object)null;
-            LinkedList<object>.Enumerator enumerator1 = this._clean_up_list.GetEnumerator();
-            while (enumerator1.MoveNext())
+            foreach (object value in this._clean_up_list)
             {
-                value = enumerator1.Current;
                 IDisposable disposable = value as IDisposable;
                 if (disposable != null)
                     disposable.Dispose();
@@ -1257,7 +1210,7 @@ namespace msclr.interop
         {
             this.Dispose(true);
             // Cleanup has already run, so finalization is skipped for this object.
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
     }
 }
