@@ -170,8 +170,7 @@ internal partial class Module1
 
     internal unsafe static IWbemClassObject *GetWmiObject(platform.WbemObjectHandle *self)
     {
-        IWbemClassObject* wmiObject = *(IWbemClassObject**)self;
-        return wmiObject;
+        return *(IWbemClassObject**)self;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -189,14 +188,12 @@ internal partial class Module1
 
     internal unsafe static sbyte* GetCharPointer(std.CharSequence *self)
     {
-        sbyte* chars = GetCString((std.NativeString*)self);
-        return chars;
+        return GetCString((std.NativeString*)self);
     }
 
     internal unsafe static std.HashTreeNode._Node** GetNodePointer(std.HashTreeNode._Node *_Pnode)
     {
-        std.HashTreeNode._Node** pointer = (std.HashTreeNode._Node**)_Pnode;
-        return pointer;
+        return (std.HashTreeNode._Node**)_Pnode;
     }
 
     internal unsafe static std.HashMap.HashNode *InitListIterator(std.HashMap.HashNode *self, std.HashTreeNode._Node *_Pnode, std.HashMap *_Plist)
@@ -232,21 +229,18 @@ internal partial class Module1
 
     internal unsafe static std.HashTreeNode._Node** GetNodeNextPointer(std.HashTreeNode._Node *_Pnode)
     {
-        std.HashTreeNode._Node** pointer = (std.HashTreeNode._Node**)((nint)_Pnode + 4);
-        return pointer;
+        return (std.HashTreeNode._Node**)((nint)_Pnode + 4);
     }
 
     internal unsafe static std.HashTreeNode._Node *GetCursorNode(std.HashMap.HashIterator *self)
     {
-        std.HashTreeNode._Node* node = *(std.HashTreeNode._Node**)((nint)self + 4);
-        return node;
+        return *(std.HashTreeNode._Node**)((nint)self + 4);
     }
 
     internal unsafe static files.filepath* GetFilePathAt(std.HashTreeNode._Node *_Pnode)
     {
         // A node's value follows its two link words, at offset 8.
-        files.filepath* path = (files.filepath*)((nint)_Pnode + 8);
-        return path;
+        return (files.filepath*)((nint)_Pnode + 8);
     }
 
     /// <summary>
@@ -254,8 +248,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static uint GetListMaxSize(std.HashMap *self)
     {
-        uint size = GetMaxAllocCount((std.AllocatorHandle*)((nint)self + 16));
-        return size;
+        return GetMaxAllocCount((std.AllocatorHandle*)((nint)self + 16));
     }
 
     internal unsafe static void SetFilePathAt(std.AllocatorHandle *self, files.filepath* _Ptr, files.filepath* _Val)
@@ -273,8 +266,7 @@ internal partial class Module1
 
     internal unsafe static std.HashTreeNode._Node *AllocateNodes(std.HashTreeAllocator *self, uint _Count)
     {
-        std.HashTreeNode._Node* nodes = AllocateNodeArray(_Count, null);
-        return nodes;
+        return AllocateNodeArray(_Count, null);
     }
 
     internal unsafe static void ConstructNode(std.HashTreeBase *self, std.HashTreeNode._Node **_Ptr, std.HashTreeNode._Node **_Val)
@@ -361,8 +353,7 @@ internal partial class Module1
 
     internal unsafe static IWbemLocator *GetLocator(platform.WbemLocatorHandle *self)
     {
-        IWbemLocator* locator = *(IWbemLocator**)self;
-        return locator;
+        return *(IWbemLocator**)self;
     }
 
     internal unsafe static void AssignServices(platform.WbemServicesHandle *self, platform.WbemServicesHandle *_other)
@@ -378,14 +369,12 @@ internal partial class Module1
 
     internal unsafe static IWbemServices *GetServices(platform.WbemServicesHandle *self)
     {
-        IWbemServices* services = *(IWbemServices**)self;
-        return services;
+        return *(IWbemServices**)self;
     }
 
     internal unsafe static IWbemServices *GetServicesHandle(platform.WbemServicesHandle *self)
     {
-        IWbemServices* services = *(IWbemServices**)self;
-        return services;
+        return *(IWbemServices**)self;
     }
 
     internal unsafe static platform.WbemEnumHandle *SetEnumerator(platform.WbemEnumHandle *self, IEnumWbemClassObject *_the_handle)
@@ -396,8 +385,7 @@ internal partial class Module1
 
     internal unsafe static IEnumWbemClassObject *GetEnumerator(platform.WbemEnumHandle *self)
     {
-        IEnumWbemClassObject* enumerator = *(IEnumWbemClassObject**)self;
-        return enumerator;
+        return *(IEnumWbemClassObject**)self;
     }
 
     internal unsafe static void AssignWbemObject(platform.WbemObjectHandle *self, platform.WbemObjectHandle *_other)
@@ -413,8 +401,7 @@ internal partial class Module1
 
     internal unsafe static IWbemClassObject *GetWbemObject(platform.WbemObjectHandle *self)
     {
-        IWbemClassObject* wmiObject = *(IWbemClassObject**)self;
-        return wmiObject;
+        return *(IWbemClassObject**)self;
     }
 
     internal unsafe static void SwapLocator(IWbemLocator** _Left, IWbemLocator** _Right)
@@ -456,74 +443,62 @@ internal partial class Module1
 
     internal unsafe static int GetDurationDays(datetime.duration *self)
     {
-        int value = *(int*)self;
-        return value;
+        return *(int*)self;
     }
 
     internal unsafe static int GetDurationHours(datetime.duration *self)
     {
-        int value = *(int*)((nint)self + 12);
-        return value;
+        return *(int*)((nint)self + 12);
     }
 
     internal unsafe static int GetDurationMinutes(datetime.duration *self)
     {
-        int value = *(int*)((nint)self + 8);
-        return value;
+        return *(int*)((nint)self + 8);
     }
 
     internal unsafe static int GetDurationSeconds(datetime.duration *self)
     {
-        int value = *(int*)((nint)self + 4);
-        return value;
+        return *(int*)((nint)self + 4);
     }
 
     internal unsafe static int GetDurationFraction(datetime.duration *self)
     {
-        int value = *(int*)((nint)self + 16);
-        return value;
+        return *(int*)((nint)self + 16);
     }
 
     internal unsafe static int GetTimeSeconds(datetime.TimeOfDay *self)
     {
-        int value = *(int*)self;
-        return value;
+        return *(int*)self;
     }
 
     internal unsafe static int GetTimeMinutes(datetime.TimeOfDay *self)
     {
-        int value = *(int*)((nint)self + 4);
-        return value;
+        return *(int*)((nint)self + 4);
     }
 
     internal unsafe static int GetTimeHours(datetime.TimeOfDay *self)
     {
-        int value = *(int*)((nint)self + 8);
-        return value;
+        return *(int*)((nint)self + 8);
     }
 
     internal unsafe static int GetTimeFraction(datetime.TimeOfDay *self)
     {
-        int value = *(int*)((nint)self + 12);
-        return value;
+        return *(int*)((nint)self + 12);
     }
 
     internal unsafe static int GetDateYear(datetime.CalendarDate *self)
     {
-        int value = *(int*)((nint)self + 8);
-        return value;
+        return *(int*)((nint)self + 8);
     }
 
     internal unsafe static int GetDateMonth(datetime.CalendarDate *self)
     {
-        int value = *(int*)((nint)self + 4);
-        return value;
+        return *(int*)((nint)self + 4);
     }
 
     internal unsafe static int GetDateDay(datetime.CalendarDate *self)
     {
-        int value = *(int*)self;
-        return value;
+        return *(int*)self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -1100,20 +1075,17 @@ internal partial class Module1
 
     internal unsafe static int CreateDirectory(sbyte *lpPathName, _SECURITY_ATTRIBUTES *lpSecurityAttributes)
     {
-        int result = CreateDirectoryA(lpPathName, lpSecurityAttributes);
-        return result;
+        return CreateDirectoryA(lpPathName, lpSecurityAttributes);
     }
 
     internal unsafe static int DeleteFile(sbyte *lpFileName)
     {
-        int result = DeleteFileA(lpFileName);
-        return result;
+        return DeleteFileA(lpFileName);
     }
 
     internal unsafe static int MoveFile(sbyte *lpExistingFileName, sbyte *lpNewFileName)
     {
-        int result = MoveFileA(lpExistingFileName, lpNewFileName);
-        return result;
+        return MoveFileA(lpExistingFileName, lpNewFileName);
     }
 
     /// <summary>
@@ -1121,8 +1093,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static long GetCurrentTime64(long *_Time)
     {
-        long now = _time64(_Time);
-        return now;
+        return _time64(_Time);
     }
 
     internal unsafe static void ResetUrlIterator(strings.url_iterator *self)
@@ -1253,14 +1224,12 @@ internal partial class Module1
     internal unsafe static std.NativeString *GetFilePathName(files.filepath *self)
     {
         // The name string sits at offset 28, after the path string at offset 0.
-        std.NativeString* name = (std.NativeString*)((nint)self + 28);
-        return name;
+        return (std.NativeString*)((nint)self + 28);
     }
 
     internal unsafe static std.NativeString *GetFileNameText(files.file_name *self)
     {
-        std.NativeString* text = (std.NativeString*)self;
-        return text;
+        return (std.NativeString*)self;
     }
 
     /// <summary>
@@ -1296,8 +1265,7 @@ internal partial class Module1
     {
         // Scales by 2^-32, so results lie in [0, 1). The largest value, (2^32-1)/2^32, never
         // reaches 1.
-        double value = NextRandomUInt32((MTRand_int32*)self) * 2.3283064365386963E-10;
-        return value;
+        return NextRandomUInt32((MTRand_int32*)self) * 2.3283064365386963E-10;
     }
 
     /// <summary>

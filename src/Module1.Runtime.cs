@@ -331,12 +331,10 @@ internal partial class Module1 {
     }
     internal static unsafe sbyte* GetLogicErrorWhat(std.logic_error* error) {
         // The message string sits 12 bytes into the error object.
-        sbyte* what = GetCString((NativeString*)((nint)error + 12));
-        return what;
+        return GetCString((NativeString*)((nint)error + 12));
     }
     internal static unsafe sbyte* GetRuntimeErrorWhat(std.runtime_error* error) {
-        sbyte* what = GetCString((NativeString*)((nint)error + 12));
-        return what;
+        return GetCString((NativeString*)((nint)error + 12));
     }
     internal static unsafe void _AtModuleExit_m(delegate*<void> pf) {
         // A nonzero result from registering the exit function ends the process.
@@ -421,8 +419,7 @@ internal partial class Module1 {
     /// Placement form: no memory is allocated; the given address is returned as is.
     /// </summary>
     internal static unsafe void* @new(uint size, void* _Where) {
-        void* place = _Where;
-        return place;
+        return _Where;
     }
     internal static unsafe void delete(void* block, void* place) {
     }
@@ -458,8 +455,7 @@ internal partial class Module1 {
         }
     }
     internal static unsafe uint GetConstSize(memory.const_size_memory* pool) {
-        uint size = (uint)(*(int*)((nint)pool + 12));
-        return size;
+        return (uint)(*(int*)((nint)pool + 12));
     }
     /// <summary>
     /// Grows the pool by one page. Bytes reserved (+32) grow by the page size (+24), and the new
@@ -567,20 +563,16 @@ internal partial class Module1 {
         ClearNodes((NodeContainer*)list);
     }
     internal static unsafe int GetDialogFileSize(dialog_file_data* data) {
-        int size = *(int*)((nint)data + 88);
-        return size;
+        return *(int*)((nint)data + 88);
     }
     internal static unsafe NativeString* GetDialogFileBuffer(dialog_file_data* data) {
-        NativeString* buffer = (NativeString*)((nint)data + 4);
-        return buffer;
+        return (NativeString*)((nint)data + 4);
     }
     internal static unsafe NativeString* GetDialogFileTitle(dialog_file_data* data) {
-        NativeString* title = (NativeString*)((nint)data + 32);
-        return title;
+        return (NativeString*)((nint)data + 32);
     }
     internal static unsafe NativeString* GetDialogFilePath(dialog_file_data* data) {
-        NativeString* path = (NativeString*)((nint)data + 92);
-        return path;
+        return (NativeString*)((nint)data + 92);
     }
     internal static unsafe void ThrowSerialError(yellow.cryption.error.serial* error) {
         bvx((err.runtime_error*)error);
@@ -606,8 +598,7 @@ internal partial class Module1 {
         }
         // Adds one char for the terminating null the caller must also allocate.
         charCount = charCount + 1u;
-        uint result = charCount;
-        return result;
+        return charCount;
     }
     internal static unsafe void ConvertMultiByteToWide(char* _dest, uint _size, sbyte* _src, uint _count) {
         if (_size > 2147483647u || _count > 2147483647u) {
@@ -622,8 +613,7 @@ internal partial class Module1 {
         *(short*)((nint)_dest + (int)(written * 2u)) = 0;
     }
     internal static unsafe string ReadStdStringAsString(NativeString* _from_obj) {
-        string result = awi(GetCString(_from_obj), GetLength(_from_obj));
-        return result;
+        return awi(GetCString(_from_obj), GetLength(_from_obj));
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe StringRef* AssignStringView(StringRef* target, StringRef* _other) {
@@ -644,13 +634,11 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe NodeContainer.const_node_iterator* GetBeginConstIterator(NodeContainer* container, NodeContainer.const_node_iterator* iterator) {
         SetIteratorNode(iterator, PeekNextNode((NodeContainer.item_node*)((nint)container + 8)));
-        NodeContainer.const_node_iterator* result = iterator;
-        return result;
+        return iterator;
     }
     internal static unsafe NodeContainer.const_node_iterator* GetEndConstIterator(NodeContainer* container, NodeContainer.const_node_iterator* iterator) {
         SetIteratorNode(iterator, (NodeContainer.item_node*)((nint)container + 8));
-        NodeContainer.const_node_iterator* result = iterator;
-        return result;
+        return iterator;
     }
     /// <summary>
     /// Allocates a 24-byte node and links it just before the head, which appends it at the tail.
@@ -676,8 +664,7 @@ internal partial class Module1 {
     }
     internal static unsafe NodeContainer.const_node_iterator* IncrementConstIterator(NodeContainer.const_node_iterator* iterator) {
         *(int*)iterator = (int)PeekNextNode((NodeContainer.item_node*)*(int*)iterator);
-        NodeContainer.const_node_iterator* result = iterator;
-        return result;
+        return iterator;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsConstIteratorDifferent(NodeContainer.const_node_iterator* iterator, NodeContainer.const_node_iterator* _other) {
@@ -687,8 +674,7 @@ internal partial class Module1 {
         } else {
             different = 0;
         }
-        bool result = different != 0;
-        return result;
+        return different != 0;
     }
     internal static unsafe std.du* InitFromAdminAuthorization(std.du* holder, authorization.admin_authorization* _Ptr) {
         *(int*)holder = (int)_Ptr;
@@ -704,8 +690,7 @@ internal partial class Module1 {
         }
     }
     internal static unsafe char* GetWideCharPtr(std.dv* holder) {
-        char* pointer = (char*)*(int*)holder;
-        return pointer;
+        return (char*)*(int*)holder;
     }
     internal static unsafe std.dw* InitCharPtr(std.dw* holder, sbyte* _Ptr) {
         *(int*)holder = (int)_Ptr;
@@ -717,8 +702,7 @@ internal partial class Module1 {
         }
     }
     internal static unsafe sbyte* GetCharPtr(std.dw* holder) {
-        sbyte* pointer = (sbyte*)*(int*)holder;
-        return pointer;
+        return (sbyte*)*(int*)holder;
     }
     /// <summary>
     /// Hands the pointer to the caller and zeroes the holder, so ReleaseCharPtr will not delete it.
@@ -742,16 +726,13 @@ internal partial class Module1 {
         DestroyNode(__p, 0u);
     }
     internal static unsafe NodeContainer.item_node* GetNextNode(NodeContainer.item_node* node) {
-        NodeContainer.item_node* next = (NodeContainer.item_node*)*(int*)((nint)node + 4);
-        return next;
+        return (NodeContainer.item_node*)*(int*)((nint)node + 4);
     }
     internal static unsafe NodeContainer.item_node* PeekNextNode(NodeContainer.item_node* node) {
-        NodeContainer.item_node* next = (NodeContainer.item_node*)*(int*)((nint)node + 4);
-        return next;
+        return (NodeContainer.item_node*)*(int*)((nint)node + 4);
     }
     internal static unsafe NodeContainer.item_node* GetPrevNode(NodeContainer.item_node* node) {
-        NodeContainer.item_node* previous = (NodeContainer.item_node*)*(int*)node;
-        return previous;
+        return (NodeContainer.item_node*)*(int*)node;
     }
     internal static unsafe void SetNextNode(NodeContainer.item_node* node, NodeContainer.item_node* _next_node) {
         *(int*)((nint)node + 4) = (int)_next_node;
@@ -781,8 +762,7 @@ internal partial class Module1 {
         return iterator;
     }
     internal static unsafe xml.tag_attribute_ref* GetIteratorData(NodeContainer.const_node_iterator* iterator) {
-        xml.tag_attribute_ref* data = GetNodeData((NodeContainer.item_node*)*(int*)iterator);
-        return data;
+        return GetNodeData((NodeContainer.item_node*)*(int*)iterator);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe FloatAllocator* AssignFloatAllocator(FloatAllocator* target, FloatAllocator* source) {
@@ -797,12 +777,10 @@ internal partial class Module1 {
         if ((flags & 1u) != 0u) {
             delete((void*)node);
         }
-        void* result = (void*)node;
-        return result;
+        return (void*)node;
     }
     internal static unsafe xml.tag_attribute_ref* GetNodeData(NodeContainer.item_node* node) {
-        xml.tag_attribute_ref* data = (xml.tag_attribute_ref*)((nint)node + 8);
-        return data;
+        return (xml.tag_attribute_ref*)((nint)node + 8);
     }
     /// <summary>
     /// Layout: prev at 0, next at 4, data from 8.
@@ -814,20 +792,16 @@ internal partial class Module1 {
         return node;
     }
     internal static unsafe NativeString* GetHdInfoTitle(platform.hd_info* info) {
-        NativeString* title = (NativeString*)((nint)info + 28);
-        return title;
+        return (NativeString*)((nint)info + 28);
     }
     internal static unsafe NativeString* GetHdInfoPath(platform.hd_info* info) {
-        NativeString* path = (NativeString*)((nint)info + 116);
-        return path;
+        return (NativeString*)((nint)info + 116);
     }
     internal static unsafe int SendMessage(WindowHandle* hWnd, uint Msg, uint wParam, int lParam) {
-        int result = SendMessageA(hWnd, Msg, wParam, lParam);
-        return result;
+        return SendMessageA(hWnd, Msg, wParam, lParam);
     }
     internal static unsafe int MessageBox(WindowHandle* hWnd, sbyte* lpText, sbyte* lpCaption, uint uType) {
-        int result = MessageBoxA(hWnd, lpText, lpCaption, uType);
-        return result;
+        return MessageBoxA(hWnd, lpText, lpCaption, uType);
     }
     internal static unsafe std._Iterator_base_aux* InitIteratorBase(std._Iterator_base_aux* iterator) {
         *(int*)iterator = 0;
@@ -844,8 +818,7 @@ internal partial class Module1 {
         } else {
             valid = 0;
         }
-        bool result = valid != 0;
-        return result;
+        return valid != 0;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsFilepathWritable(files.filepath* path) {
@@ -856,16 +829,13 @@ internal partial class Module1 {
         } else {
             writable = true;
         }
-        bool result = writable;
-        return result;
+        return writable;
     }
     internal static unsafe NativeString* GetFilepathString(files.filepath* path) {
-        NativeString* text = (NativeString*)path;
-        return text;
+        return (NativeString*)path;
     }
     internal static unsafe HINSTANCE__* GetResourcesInstance(platform.resources* resources) {
-        HINSTANCE__* instance = (HINSTANCE__*)*(int*)resources;
-        return instance;
+        return (HINSTANCE__*)*(int*)resources;
     }
     internal static void ThrowIfFailed(int hr) {
         // A negative HRESULT is a failure and is raised as a COM error.
@@ -886,8 +856,7 @@ internal partial class Module1 {
     }
     internal static unsafe uint AddRefData(_bstr_t.Data_t* data) {
         InterlockedIncrement((int*)((nint)data + 8));
-        uint count = (uint)(*(int*)((nint)data + 8));
-        return count;
+        return (uint)(*(int*)((nint)data + 8));
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe _variant_t* AssignVariant(_variant_t* target, _variant_t* varSrc) {
@@ -906,8 +875,7 @@ internal partial class Module1 {
         } else {
             atEnd = false;
         }
-        bool result = atEnd;
-        return result;
+        return atEnd;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe synchronization.auto_lock_critical_section* AssignAutoLockCriticalSection(synchronization.auto_lock_critical_section* target, synchronization.auto_lock_critical_section* _other) {
