@@ -1,77 +1,41 @@
 internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool HasDllMainReason() {
-        int hasReason;
         // uint.MaxValue marks "no reason recorded". 1 and 0 are the Windows process attach and
         // detach reasons tested below.
-        if (__native_dllmain_reason == uint.MaxValue) {
-            hasReason = 0;
-        } else {
-            hasReason = 1;
-        }
-        return (byte)hasReason != 0;
+        return __native_dllmain_reason != uint.MaxValue;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsProcessAttach() {
-        return (byte)(__native_dllmain_reason == 1u ? 1 : 0) != 0;
+        return __native_dllmain_reason == 1u;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsProcessDetach() {
-        return (byte)(__native_dllmain_reason == 0u ? 1 : 0) != 0;
+        return __native_dllmain_reason == 0u;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool HasVcclritReason() {
-        int hasReason;
-        if (__native_vcclrit_reason == uint.MaxValue) {
-            hasReason = 0;
-        } else {
-            hasReason = 1;
-        }
-        return (byte)hasReason != 0;
+        return __native_vcclrit_reason != uint.MaxValue;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsAbnormalDllMainState() {
-        int hasDllMainReason;
         if (__native_dllmain_reason == uint.MaxValue) {
-            hasDllMainReason = 0;
-        } else {
-            hasDllMainReason = 1;
-        }
-        if ((byte)hasDllMainReason == 0) {
             return true;
         }
-        int hasVcclritReason;
-        if (__native_vcclrit_reason == uint.MaxValue) {
-            hasVcclritReason = 0;
-        } else {
-            hasVcclritReason = 1;
-        }
-        if ((byte)hasVcclritReason != 0) {
+        if (__native_vcclrit_reason != uint.MaxValue) {
             return true;
         }
-        int result;
-        if ((byte)(__native_dllmain_reason == 1u ? 1 : 0) == 0 && (byte)(__native_dllmain_reason == 0u ? 1 : 0) == 0) {
-            result = 1;
-        } else {
-            result = 0;
-        }
-        return (byte)result != 0;
+        return __native_dllmain_reason != 1u && __native_dllmain_reason != 0u;
     }
     internal static unsafe int NoOpCallback(void* cookie) {
-        System.GC.KeepAlive((object)int.MaxValue);
+        System.GC.KeepAlive(int.MaxValue);
         return 0;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool ShouldRunExitCleanup() {
-        int result;
         // && binds tighter than ||: this is (arx() && !pi) || (ary() && !pk && state
         // uninitialized).
-        if (arx() && !pi || ary() && !pk && __native_startup_state == __enative_startup_state.__uninitialized) {
-            result = 1;
-        } else {
-            result = 0;
-        }
-        return (byte)result != 0;
+        return arx() && !pi || ary() && !pk && __native_startup_state == __enative_startup_state.__uninitialized;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsInitialized() {
@@ -132,7 +96,7 @@ internal partial class Module1 {
             // pl counts loads; only the caller that brings it to zero runs ass().
             bool isLast = System.Threading.Interlocked.Decrement(ref pl) == 0;
             _app_exit_callback();
-            if ((byte)(isLast ? 1 : 0) != 0) {
+            if (isLast) {
                 ass();
             }
         }
@@ -141,7 +105,7 @@ internal partial class Module1 {
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void CleanupAfterFailedLoad(b.LanguageSupport* support, System.Exception innerException) {
         try {
-            bool isLast = (byte)(System.Threading.Interlocked.Decrement(ref pl) == 0 ? 1 : 0) != 0;
+            bool isLast = System.Threading.Interlocked.Decrement(ref pl) == 0;
             RunAppExitCallback();
             if (isLast) {
                 ass();
@@ -228,13 +192,7 @@ internal partial class Module1 {
     [System.Diagnostics.DebuggerStepThrough]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool HasLockObject() {
-        int hasLock;
-        if (atg() == null) {
-            hasLock = 0;
-        } else {
-            hasLock = 1;
-        }
-        return (byte)hasLock != 0;
+        return atg() != null;
     }
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void EnsureLockObject() {
@@ -297,10 +255,9 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe int _initatexit_m() {
-        bool expected = true;
         int result = 0;
         // Returns 0 and allocates nothing when no lock object can be had.
-        if (TryEnsureLockObject() == expected) {
+        if (TryEnsureLockObject()) {
             // 128 bytes hold 32 function pointers of 4 bytes, matching the capacity of 32 in px.
             // Begin equal to end means the list is empty. The stored pointers are encoded, so read
             // them back through the matching decode.
@@ -314,10 +271,9 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain() {
-        bool expected = true;
         // Unlike _initatexit_m, this returns 1 even when the lock object is missing and nothing is
         // allocated.
-        if (TryEnsureLockObject() == expected) {
+        if (TryEnsureLockObject()) {
             System.IntPtr buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
             __onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(buffer.ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
@@ -668,13 +624,7 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsConstIteratorDifferent(NodeContainer.const_node_iterator* iterator, NodeContainer.const_node_iterator* _other) {
-        int different;
-        if (*(int*)iterator != *(int*)_other) {
-            different = 1;
-        } else {
-            different = 0;
-        }
-        return different != 0;
+        return *(int*)iterator != *(int*)_other;
     }
     internal static unsafe std.du* InitFromAdminAuthorization(std.du* holder, authorization.admin_authorization* _Ptr) {
         *(int*)holder = (int)_Ptr;
@@ -812,24 +762,12 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsIteratorValid(std._Iterator_base_secure* iterator) {
-        int valid;
-        if (*(int*)iterator != 0) {
-            valid = 1;
-        } else {
-            valid = 0;
-        }
-        return valid != 0;
+        return *(int*)iterator != 0;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsFilepathWritable(files.filepath* path) {
-        bool writable;
         // Bit 0 of the flags word at +56 marks the path as not writable.
-        if ((*(int*)((nint)path + 56) & 1) != 0) {
-            writable = false;
-        } else {
-            writable = true;
-        }
-        return writable;
+        return (*(int*)((nint)path + 56) & 1) == 0;
     }
     internal static unsafe NativeString* GetFilepathString(files.filepath* path) {
         return (NativeString*)path;
@@ -868,14 +806,8 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsWmiEnumeratorEnd(wmi.wmi_enumerator* enumerator) {
-        bool atEnd;
         // The enumerator is at its end once the current object at +8 is null.
-        if (GetWmiObject((WbemObjectHandle*)((nint)enumerator + 8)) == null) {
-            atEnd = true;
-        } else {
-            atEnd = false;
-        }
-        return atEnd;
+        return GetWmiObject((WbemObjectHandle*)((nint)enumerator + 8)) == null;
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe synchronization.auto_lock_critical_section* AssignAutoLockCriticalSection(synchronization.auto_lock_critical_section* target, synchronization.auto_lock_critical_section* _other) {
