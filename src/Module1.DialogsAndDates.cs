@@ -57,7 +57,6 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool ConfirmOkCancel(std.NativeString *_message, std.NativeString *_title, WindowHandle* _hwnd)
     {
-        bool result;
         sbyte* title;
         if (IsEmpty(_title))
         {
@@ -69,21 +68,12 @@ internal partial class Module1
         }
         // 33 is MB_OKCANCEL with the question icon. Only IDOK (1) counts as true, so Cancel and
         // closing the box both give false.
-        if (MessageBox(_hwnd, GetCString(_message), title, 33u) == 1)
-        {
-            result = true;
-        }
-        else
-        {
-            result = false;
-        }
-        return result;
+        return MessageBox(_hwnd, GetCString(_message), title, 33u) == 1;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool AskYesNo(std.NativeString *_message, std.NativeString *_title, WindowHandle* _hwnd)
     {
-        bool result;
         sbyte* title;
         if (IsEmpty(_title))
         {
@@ -94,15 +84,7 @@ internal partial class Module1
             title = GetCString(_title);
         }
         // 36 is MB_YESNO with the question icon. Only IDYES (6) gives true.
-        if (MessageBox(_hwnd, GetCString(_message), title, 36u) == 6)
-        {
-            result = true;
-        }
-        else
-        {
-            result = false;
-        }
-        return result;
+        return MessageBox(_hwnd, GetCString(_message), title, 36u) == 6;
     }
 
     internal unsafe static void ApplyCursorToWindow(platform.color_cursor *self)
@@ -296,18 +278,10 @@ internal partial class Module1
 
     internal unsafe static void ConstructNodeAt(std.HashTreeNode._Node **_Ptr, std.HashTreeNode._Node **_Val)
     {
-        std.HashTreeNode._Node** slot;
-        void* place = (void*)_Ptr;
-        slot = (std.HashTreeNode._Node**)@new(4u, place);
-        std.HashTreeNode._Node** constructed;
+        std.HashTreeNode._Node** slot = (std.HashTreeNode._Node**)@new(4u, _Ptr);
         if (slot != null)
         {
             *(int*)slot = *(int*)_Val;
-            constructed = slot;
-        }
-        else
-        {
-            constructed = null;
         }
     }
 
@@ -406,10 +380,8 @@ internal partial class Module1
 
     internal unsafe static void SwapLocator(IWbemLocator** _Left, IWbemLocator** _Right)
     {
-        void* left = _Left;
-        void* right = _Right;
         // The same slot on both sides is left as it is.
-        if (left != right)
+        if (_Left != _Right)
         {
             IWbemLocator* temp = *_Left;
             *_Left = *_Right;
@@ -419,9 +391,7 @@ internal partial class Module1
 
     internal unsafe static void SwapServices(IWbemServices** _Left, IWbemServices** _Right)
     {
-        void* left = _Left;
-        void* right = _Right;
-        if (left != right)
+        if (_Left != _Right)
         {
             IWbemServices* temp = *_Left;
             *_Left = *_Right;
@@ -431,9 +401,7 @@ internal partial class Module1
 
     internal unsafe static void SwapWbemObject(IWbemClassObject** _Left, IWbemClassObject** _Right)
     {
-        void* left = _Left;
-        void* right = _Right;
-        if (left != right)
+        if (_Left != _Right)
         {
             IWbemClassObject* temp = *_Left;
             *_Left = *_Right;
@@ -504,18 +472,9 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsDatetimeBefore(datetime.datetime *self, datetime.datetime *_other)
     {
-        bool before;
         // Level 7 matches none of the stop levels, so the comparison runs down to fractions of a
         // second.
-        if (CompareDatetimes(self, _other, 7u) < 0)
-        {
-            before = true;
-        }
-        else
-        {
-            before = false;
-        }
-        return before;
+        return CompareDatetimes(self, _other, 7u) < 0;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -1104,16 +1063,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsUrlIteratorAtEnd(strings.url_iterator *self)
     {
-        bool atEnd;
-        if (*(int*)((nint)self + 28) == *(int*)((nint)self + 32))
-        {
-            atEnd = true;
-        }
-        else
-        {
-            atEnd = false;
-        }
-        return atEnd;
+        return *(int*)((nint)self + 28) == *(int*)((nint)self + 32);
     }
 
     /// <summary>
@@ -1177,48 +1127,21 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsFilePathReadOnly(files.filepath *self)
     {
-        bool readOnly;
-        // Bit 1 of the flag word at offset 56 marks read-only.
-        if ((* (int*)((nint)self + 56) & 1) != 0)
-        {
-            readOnly = true;
-        }
-        else
-        {
-            readOnly = false;
-        }
-        return readOnly;
+        // Bit 0 of the flag word at offset 56 marks read-only.
+        return (*(int*)((nint)self + 56) & 1) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsFilePathFolder(files.filepath *self)
     {
-        bool isFolder;
-        if ((* (int*)((nint)self + 56) & 2) != 0)
-        {
-            isFolder = true;
-        }
-        else
-        {
-            isFolder = false;
-        }
-        return isFolder;
+        return (*(int*)((nint)self + 56) & 2) != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsFilePathFile(files.filepath *self)
     {
         // Anything without the folder bit (2) counts as a file.
-        bool isFile;
-        if ((* (int*)((nint)self + 56) & 2) != 0)
-        {
-            isFile = false;
-        }
-        else
-        {
-            isFile = true;
-        }
-        return isFile;
+        return (*(int*)((nint)self + 56) & 2) == 0;
     }
 
     internal unsafe static std.NativeString *GetFilePathName(files.filepath *self)
