@@ -541,7 +541,7 @@ internal partial class Module1 {
     }
     internal static unsafe uint GetWideCharCount(sbyte* _str, uint _count) {
         uint charCount = 0u;
-        if (_count > 2147483647u) {
+        if (_count > int.MaxValue) {
             throw new System.ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
         }
         // Code page 3 is CP_THREAD_ACP, the calling thread's ANSI code page. A null output buffer
@@ -557,7 +557,7 @@ internal partial class Module1 {
         return charCount;
     }
     internal static unsafe void ConvertMultiByteToWide(char* _dest, uint _size, sbyte* _src, uint _count) {
-        if (_size > 2147483647u || _count > 2147483647u) {
+        if (_size > int.MaxValue || _count > int.MaxValue) {
             throw new System.ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
         }
         uint written = (uint)MultiByteToWideChar(3u, 0u, _src, (int)_count, _dest, (int)_size);
