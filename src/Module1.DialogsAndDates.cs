@@ -525,19 +525,10 @@ internal partial class Module1
         *(int*)((nint)self + 8) = _iMinutes;
         *(int*)((nint)self + 12) = _iHours;
         *(int*)((nint)self + 16) = _iFractionSeconds;
-
-        var numDays = * (int*) ((nint)self + 0);
-        var numHours = * (int*) ((nint)self + 12);
-        var numMinutes = * (int*) ((nint)self + 8);
-        var numSeconds = * (int*) ((nint)self + 4);
-        var numFracSeconds = * (int*) ((nint)self + 16);
-
         // Total in milliseconds, widened to long before multiplying so large day counts do not
         // overflow int. Example: 1 day, 2 h, 3 min, 4 s, 5 ms = 86400000+7200000+180000+4000+5 =
         // 93784005.
-        var dur = (long)numDays * 86400000 + (long)numHours * 3600000 + (long)numMinutes * 60000 + (long)numSeconds * 1000 + numFracSeconds;
-        *(long*) ((nint)self + 24) = dur;
-
+        *(long*)((nint)self + 24) = (long)_iDays * 86400000 + (long)_iHours * 3600000 + (long)_iMinutes * 60000 + (long)_iSeconds * 1000 + _iFractionSeconds;
         return self;
     }
 
