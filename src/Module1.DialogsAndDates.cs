@@ -1279,8 +1279,7 @@ internal partial class Module1
 
     /// <summary>
     /// The stages of the load, each storing its failure message first: the exit lists, the default
-    /// domain's native start (ReportAppDomainLoadFailure) and the registration of OnProcessExit
-    /// (ReportUnloadRegistrationFailure). Exit handling is then pending.
+    /// domain's native start and the registration of OnProcessExit. Exit handling is then pending.
     /// </summary>
     internal unsafe static void asp(b.LanguageSupport *support)
     {
@@ -1288,8 +1287,8 @@ internal partial class Module1
         _initatexit_m();
         _initatexit_app_domain();
         pi = true;
-        ReportAppDomainLoadFailure(support);
-        ReportUnloadRegistrationFailure(support);
+        InitializeDefaultAppDomain(support);
+        RegisterExitHandler(support);
         oz = 1;
         pj = true;
     }

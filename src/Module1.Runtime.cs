@@ -62,12 +62,12 @@ internal partial class Module1 {
     internal static void ResetRegisterProgress() {
         os = b.Progress.State.Uninitialized;
     }
-    internal static unsafe void ReportAppDomainLoadFailure(b.LanguageSupport* support) {
+    internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* support) {
         SetHandleMessage((g*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         asb();
     }
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void ReportUnloadRegistrationFailure(b.LanguageSupport* support) {
+    internal static unsafe void RegisterExitHandler(b.LanguageSupport* support) {
         SetHandleMessage((g*)support, "The C++ module failed to load during registration for the unload events.\n");
         can(new System.EventHandler(OnProcessExit));
     }
