@@ -899,12 +899,12 @@ internal partial class Module1
 
     internal static unsafe uint GetRangeElementCount(memory.MemoryBlock* self)
     {
-        return GetIcCount((memory.ElementStorage*)((byte*)self + 16));
+        return GetElementStorageCount((memory.ElementStorage*)((byte*)self + 16));
     }
 
     internal static unsafe sbyte** GetRangeElementsPointer(memory.MemoryBlock* self)
     {
-        return GetIcElements((memory.ElementStorage*)((byte*)self + 16));
+        return GetElementStorageElements((memory.ElementStorage*)((byte*)self + 16));
     }
 
     internal static unsafe uint GetBlockStartIndex(memory.ElementBlock* self)
@@ -1082,10 +1082,10 @@ internal partial class Module1
 
     internal static unsafe void DestroyLmNode(std.LmNode* self)
     {
-        DestroyIeNode((std.HashTreeNode*)self);
+        DestroyHashTreeNode((std.HashTreeNode*)self);
     }
 
-    internal static unsafe void DestroyIeNode(std.HashTreeNode* self)
+    internal static unsafe void DestroyHashTreeNode(std.HashTreeNode* self)
     {
         DestroyLnNode((std.LnNode*)self);
     }
@@ -1095,12 +1095,12 @@ internal partial class Module1
         ReleaseReference((memory.reference_counter_ex*)((byte*)self + 4), _iReferenceCount);
     }
 
-    internal static unsafe uint GetIcCount(memory.ElementStorage* self)
+    internal static unsafe uint GetElementStorageCount(memory.ElementStorage* self)
     {
         return *(uint*)((byte*)self + 8);
     }
 
-    internal static unsafe sbyte** GetIcElements(memory.ElementStorage* self)
+    internal static unsafe sbyte** GetElementStorageElements(memory.ElementStorage* self)
     {
         return (sbyte**)((byte*)self + 12);
     }
@@ -1262,12 +1262,12 @@ internal partial class Module1
 
     internal static unsafe memory.MemoryBlock* GetIhNode(Container.IhNode* self)
     {
-        return GetIkNode((std.HashTreeNodeRef*)((byte*)self + 12));
+        return GetReferencedBlock((std.HashTreeNodeRef*)((byte*)self + 12));
     }
 
     internal static unsafe memory.MemoryBlock* GetIhNodeCopy(Container.IhNode* self)
     {
-        return GetIkNode((std.HashTreeNodeRef*)((byte*)self + 12));
+        return GetReferencedBlock((std.HashTreeNodeRef*)((byte*)self + 12));
     }
 
     internal static uint AlignSizeTo16(uint _size)
@@ -1372,7 +1372,7 @@ internal partial class Module1
         return (int)((*(byte**)((byte*)self + 4) - *(byte**)((byte*)_Right + 4)) / 60);
     }
 
-    internal static unsafe memory.MemoryBlock* GetIkNode(std.HashTreeNodeRef* self)
+    internal static unsafe memory.MemoryBlock* GetReferencedBlock(std.HashTreeNodeRef* self)
     {
         return *(memory.MemoryBlock**)self;
     }
