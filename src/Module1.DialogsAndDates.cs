@@ -11,7 +11,7 @@ internal partial class Module1
     internal unsafe static memory.raw_buffer* AssignBuffer(memory.raw_buffer* self, memory.raw_buffer* _other)
     {
         sbyte* buffer = (sbyte*)AllocateBytes((uint)(*(int*)((nint)_other + 4)));
-        memcpy((void*)buffer, *(void**)_other, (uint)(*(int*)((nint)_other + 4)));
+        memcpy(buffer, *(void**)_other, (uint)(*(int*)((nint)_other + 4)));
         delete(*(void**)self);
         *(sbyte**)self = buffer;
         *(int*)((nint)self + 4) = *(int*)((nint)_other + 4);
@@ -133,7 +133,7 @@ internal partial class Module1
             // also ends the text at its length.
             void* memory = GlobalAlloc(8194u, GetLength(_text) + 10u);
             sbyte* buffer = (sbyte*)GlobalLock(memory);
-            memcpy((void*)buffer, (void*)GetCString(_text), GetLength(_text) + 1u);
+            memcpy(buffer, GetCString(_text), GetLength(_text) + 1u);
             *(sbyte*)(buffer + (int)GetLength(_text)) = 0;
             GlobalUnlock(memory);
             OpenClipboard(0);
@@ -243,7 +243,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void FreeNodes(std.HashTreeAllocator *self, std.HashTreeNode._Node *_Ptr, uint __unnamed001)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal unsafe static std.HashTreeNode._Node *AllocateNodes(std.HashTreeAllocator *self, uint _Count)
@@ -1396,7 +1396,7 @@ internal partial class Module1
                         begin = (void**)Marshal.ReAllocHGlobal((nint)begin, (nint)(count * 2u * (uint)sizeof(void*))).ToPointer();
                         end = begin + count;
                     }
-                    *end = _encode_pointer((void*)pf);
+                    *end = _encode_pointer(pf);
                     __onexitbegin_app_domain = _encode_pointer(begin);
                     __onexitend_app_domain = _encode_pointer(end + 1);
                     result = 0;

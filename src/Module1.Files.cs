@@ -458,7 +458,7 @@ internal partial class Module1
         // torn down. The pointer is returned either way and must not be used after a free.
         if ((_flags & 1u) != 0u)
         {
-            delete((void*)self);
+            delete(self);
         }
         return (void*)self;
     }
@@ -823,7 +823,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseSharedFileHandle(std.SharedFileHandle* self)
     {
-        delete((void*)GetSharedIfileFile(self));
+        delete(GetSharedIfileFile(self));
         SetSharedIfileFile(self, null);
     }
 
@@ -1302,7 +1302,7 @@ internal partial class Module1
     internal static unsafe void DeallocateFilepaths(std.AllocatorHandle* self, files.filepath* _Ptr, uint _count)
     {
         // _count is ignored, and the whole array is released at once.
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal static unsafe files.filepath* AllocateFilepaths(std.AllocatorHandle* self, uint _Count)
@@ -1332,7 +1332,7 @@ internal partial class Module1
 
     internal static unsafe void DeallocateAuxCont(std.AuxAllocator* self, std._Aux_cont* _Ptr, uint _count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal static unsafe uint GetVectorMaxSize(std.FileVector* self)

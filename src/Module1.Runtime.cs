@@ -153,7 +153,7 @@ internal partial class Module1 {
     internal static unsafe g* AllocHandleHolder(g* holder) {
         // Allocates a handle with no target yet; SetHandleMessage fills it later. The handle value
         // is stored in a 4-byte slot, which assumes a 32-bit process.
-        System.IntPtr handlePointer = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        System.IntPtr handlePointer = (nint)System.Runtime.InteropServices.GCHandle.Alloc(null);
         *(int*)holder = (int)handlePointer.ToPointer();
         return holder;
     }
@@ -168,7 +168,7 @@ internal partial class Module1 {
     internal static unsafe g* SetHandleMessage(g* holder, string message) {
         nint handlePointer = new System.IntPtr(*(int*)holder);
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)handlePointer;
-        handle.Target = (object)message;
+        handle.Target = message;
         return holder;
     }
     internal static unsafe string GetHandleMessage(g* holder) {
@@ -334,7 +334,7 @@ internal partial class Module1 {
     internal static unsafe void* DestroyFacetNode(std._Fac_node* node, uint flags) {
         auj(node);
         if ((flags & 1u) != 0u) {
-            delete((void*)node);
+            delete(node);
         }
         return (void*)node;
     }
@@ -725,7 +725,7 @@ internal partial class Module1 {
     internal static unsafe void* DestroyNode(NodeContainer.item_node* node, uint flags) {
         DestroyNodeValue(node);
         if ((flags & 1u) != 0u) {
-            delete((void*)node);
+            delete(node);
         }
         return (void*)node;
     }

@@ -198,7 +198,7 @@ internal partial class Module1
     {
         Module1.DestroyNodeValue(self);
         if ((__flags & 1U) != 0U)
-            Module1.delete((void*)self);
+            Module1.delete(self);
         return (void*)self;
     }
 
@@ -285,7 +285,7 @@ internal partial class Module1
     {
         Module1.ReleaseFilepath(self);
         if ((__flags & 1U) != 0U)
-            Module1.delete((void*)self);
+            Module1.delete(self);
         return (void*)self;
     }
 
@@ -527,7 +527,7 @@ internal partial class Module1
 
     internal static unsafe Container.NodeContainer.item_node* axo(uint _size) => (Container.NodeContainer.item_node*)Module1.@new(_size);
 
-    internal static unsafe void axp(Container.NodeContainer.item_node* _node, uint _size) => Module1.delete((void*)_node);
+    internal static unsafe void axp(Container.NodeContainer.item_node* _node, uint _size) => Module1.delete(_node);
 
     internal static unsafe strings.StringRef* AssignStringRef(strings.StringRef* self, strings.StringRef* _other)
     {
@@ -852,7 +852,7 @@ internal partial class Module1
         return capacity;
     }
 
-    internal static unsafe void DeallocateFloats(std.FloatAllocator* self, float* _Ptr, uint __unnamed001) => Module1.delete((void*)_Ptr);
+    internal static unsafe void DeallocateFloats(std.FloatAllocator* self, float* _Ptr, uint __unnamed001) => Module1.delete(_Ptr);
 
     internal static unsafe void AssignFloat(float* _Left, float* _Right) => *_Left = *_Right;
 
@@ -1030,12 +1030,12 @@ internal partial class Module1
         {
             uint capacity = length + _Count | 15U;
             sbyte* buffer = (sbyte*)Module1.@new(capacity + 1U);
-            Module1.memcpy((void*)buffer, (void*)Module1.GetCString(self), length);
+            Module1.memcpy(buffer, Module1.GetCString(self), length);
             Module1.FreeNativeString(self);
             *(int*)((IntPtr)self + 4) = (int)buffer;
             *(uint*)((IntPtr)self + 24) = capacity;
         }
-        Module1.memcpy((void*)(Module1.GetCString(self) + length), (void*)_Ptr, _Count);
+        Module1.memcpy(Module1.GetCString(self) + length, _Ptr, _Count);
         Module1.SetNativeStringLength(self, length + _Count);
         return self;
     }
@@ -1139,7 +1139,7 @@ internal partial class Module1
         }
         finally
         {
-            Module1.delete((void*)buffer);
+            Module1.delete(buffer);
         }
     }
 
